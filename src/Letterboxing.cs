@@ -1,0 +1,34 @@
+using UnityEngine;
+
+[RequireComponent(typeof(Camera))]
+public class Letterboxing : MonoBehaviour {
+    private Camera cam;
+    public float horizontalFOV = 120;
+
+    void Start() {
+        cam = gameObject.GetComponent<Camera>();
+
+        if (Time.frameCount % 100 != 0) {
+            return;
+        }
+
+        cam.fieldOfView = calcVertivalFOV(this.horizontalFOV, Camera.main.aspect);
+    }
+
+    void Update() {
+    }
+
+    /// <summary>
+    /// This converts a horizontal FOV to a vertical one. For example, 120° at a 16:9 aspect gives
+    /// 2·atan(tan 60° / 1.778), which is about 88.6°.
+    /// </summary>
+    private float calcVertivalFOV(float hFOVInDeg, float aspectRatio) {
+        float hFOVInRads = hFOVInDeg * Mathf.Deg2Rad;
+
+        float vFOVInRads = 2 * Mathf.Atan(Mathf.Tan(hFOVInRads / 2) / aspectRatio);
+
+        float vFOV = vFOVInRads * Mathf.Rad2Deg;
+
+        return vFOV;
+    }
+}
