@@ -7,15 +7,14 @@ public class Letterboxing : MonoBehaviour {
 
     void Start() {
         cam = gameObject.GetComponent<Camera>();
+    }
 
+    void Update() {
         if (Time.frameCount % 100 != 0) {
             return;
         }
 
         cam.fieldOfView = calcVertivalFOV(this.horizontalFOV, Camera.main.aspect);
-    }
-
-    void Update() {
     }
 
     /// <summary>

@@ -88,7 +88,7 @@ public class MainMenu : MonoBehaviour
         }
 
         //Retention Achievements
-        int LastDayPlayed = DateTime.Now.DayOfYear;
+        int LastDayPlayed = PlayerPrefs.GetInt("LastDayPlayed", DateTime.Now.DayOfYear);
         if (!PlayerPrefs.HasKey("LastDayPlayed"))
         {
             PlayerPrefs.SetInt("LastDayPlayed", LastDayPlayed);
@@ -106,6 +106,7 @@ public class MainMenu : MonoBehaviour
         { //if player didnt play yesterday
             PlayerPrefs.SetInt("DaysPlayedInARow", 0);
         }
+        PlayerPrefs.SetInt("LastDayPlayed", DateTime.Now.DayOfYear);
 
         // Both thresholds are checked separately, so a streak of 7 or more reports both
         // achievements on every start.
@@ -158,6 +159,11 @@ public class MainMenu : MonoBehaviour
 
         // Invoke finds the method by name after 2 seconds, so renaming it silently stops the call.
         Invoke("LaunchQualityControl", 2.0f);
+    }
+
+    public void LaunchQualityControl()
+    {
+        gameObject.AddComponent<QualityAdaption>();
     }
 
     // Update is called once per frame

@@ -10,7 +10,6 @@ public class Snake : MonoBehaviour {
 	// Use this for initialization
 	void Start()
 	{
-		segments = new List<Transform>();
 		breadcrumbs = new List<Vector3>();
 
 	}

@@ -1,0 +1,161 @@
+// Starts the game at a scene (Splash unless named) and plays the commands read from standard input, one a line:
+//   wait SECONDS | send OBJECT METHOD [ARG] | key KEYCODE | click X Y | show OBJECT     (# comments, blank lines skipped)
+using System;
+using System.Globalization;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+	public static void Main(string[] args)
+	{
+		Scenes.Register();
+		SceneManager.LoadNow(args.Length > 0 ? args[0] : "Splash");
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (w.Length == 0 || w[0].StartsWith("#"))
+			{
+				continue;
+			}
+			Console.WriteLine("> " + string.Join(" ", w));
+			try
+			{
+				Run(w);
+			}
+			catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+			{
+				Console.WriteLine("error: " + e.Message);
+			}
+		}
+	}
+
+	static void Run(string[] w)
+	{
+		switch (w[0])
+		{
+			case "wait":
+				Engine.Run(Number(w[1]));
+				break;
+			case "send":
+				GameObject target = GameObject.Find(w[1]);
+				if (target == null)
+				{
+					Console.WriteLine("error: no active object " + w[1]);
+				}
+				else if (w.Length > 3)
+				{
+					target.SendMessage(w[2], Argument(w[3]));
+				}
+				else
+				{
+					target.SendMessage(w[2]);
+				}
+				break;
+			case "key":
+				Input.PressKey(Enum.Parse<KeyCode>(w[1], true));
+				Engine.Frame();
+				break;
+			case "click":
+				Input.mousePosition = new Vector3(Number(w[1]), Number(w[2]), 0);
+				Input.PressMouse(0);
+				Engine.Frame();
+				break;
+			case "show":
+				Show(w[1]);
+				break;
+			default:
+				Console.WriteLine("error: unknown command " + w[0]);
+				break;
+		}
+	}
+
+	// The object's state: active, texts on it and its children, and what a Canvas, Button, Faction or soldier adds.
+	static void Show(string name)
+	{
+		GameObject go = FindAny(name);
+		if (go == null)
+		{
+			Console.WriteLine(name + ": not found");
+			return;
+		}
+		string s = name + ": " + (go.activeInHierarchy ? "active" : "inactive");
+		foreach (TMP_Text t in go.GetComponentsInChildren<TMP_Text>())
+		{
+			s += t.text != "" ? " | " + t.text.Replace("\r\n", " ").Replace("\n", " ") : "";
+		}
+		foreach (TextMesh t in go.GetComponentsInChildren<TextMesh>())
+		{
+			s += t.text != "" ? " | " + t.text : "";
+		}
+		if (go.GetComponent<Canvas>() != null)
+		{
+			s += go.GetComponent<Canvas>().enabled ? ", shown" : ", hidden";
+		}
+		if (go.GetComponent<Button>() != null)
+		{
+			s += go.GetComponent<Button>().interactable ? ", interactable" : ", greyed";
+		}
+		Faction f = go.GetComponent<Faction>();
+		if (f != null)
+		{
+			s += ", points " + Mathf.FloorToInt(f.ResourcePoints) + ", soldiers " + f.AllInPlaySoldiers.Count + " / " + f.MaxSoldiers
+				+ ", marching " + f.MarchingSoldiers.Count + ", forts " + f.AllBuiltSnowfortCount + ", snowmen " + f.AllBuiltSnowmenCount
+				+ ", score " + f.Score + (f.Leader != null ? ", leader at " + f.Leader.transform.position : ", no leader");
+			foreach (Soldier w in f.DraftedSoldiers)
+			{
+				s += ", waiting at " + w.transform.position;
+			}
+		}
+		Soldier soldier = go.GetComponent<SoldierInfoButton>() != null ? go.GetComponent<SoldierInfoButton>().CurrentSoldier : go.GetComponent<Soldier>();
+		if (soldier != null)
+		{
+			s += ", " + soldier.GetType().Name + " health " + soldier.Health + "/" + soldier.MaxHealth + " load " + soldier.CurrentLoad + "/" + soldier.MaxLoad
+				+ " level " + soldier.CurrentLevel + " experience " + soldier.Experience + (soldier.ReadyToLevel ? " ready to level" : "")
+				+ " at " + soldier.transform.position;
+		}
+		Console.WriteLine(s);
+	}
+
+	// GameObject.Find sees active objects only; this also looks under them for inactive ones.
+	static GameObject FindAny(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go != null)
+		{
+			return go;
+		}
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+		{
+			foreach (Transform c in t.GetComponentsInChildren<Transform>(true))
+			{
+				if (c.name == name)
+				{
+					return c.gameObject;
+				}
+			}
+		}
+		return null;
+	}
+
+	static float Number(string s)
+	{
+		return float.Parse(s, CultureInfo.InvariantCulture);
+	}
+
+	static object Argument(string s)
+	{
+		if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i))
+		{
+			return i;
+		}
+		if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float f))
+		{
+			return f;
+		}
+		return s;
+	}
+}
