@@ -1,4 +1,5 @@
-// Starts the game at a scene (Splash unless named) and plays the commands read from standard input, one a line:
+// Starts the game at a scene (Splash unless named; a second argument seeds Random so a run can be repeated) and plays
+// the commands read from standard input, one a line:
 //   wait SECONDS | send OBJECT METHOD [ARG] | key KEYCODE | click X Y | show OBJECT     (# comments, blank lines skipped)
 using System;
 using System.Globalization;
@@ -12,6 +13,10 @@ public static class Program
 	public static void Main(string[] args)
 	{
 		Scenes.Register();
+		if (args.Length > 1)
+		{
+			UnityEngine.Random.InitState(int.Parse(args[1]));
+		}
 		SceneManager.LoadNow(args.Length > 0 ? args[0] : "Splash");
 		string line;
 		while ((line = Console.ReadLine()) != null)
