@@ -115,6 +115,11 @@ public static class Program
 				s += ", waiting at " + w.transform.position;
 			}
 		}
+		TutorialGameManager tutorial = go.GetComponent<TutorialGameManager>();
+		if (tutorial != null)
+		{
+			s += ", tutorial step " + tutorial.CurrentStep;
+		}
 		Soldier soldier = go.GetComponent<SoldierInfoButton>() != null ? go.GetComponent<SoldierInfoButton>().CurrentSoldier : go.GetComponent<Soldier>();
 		if (soldier != null)
 		{
