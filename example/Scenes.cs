@@ -30,7 +30,8 @@ public static class Scenes
 		});
 	}
 
-	// The camera looks straight down on the field (ground at y = 0) from 200 up: screen x runs along world x, screen y along world z.
+	// The camera looks straight down on the field (ground at y = 0) from 200 up: screen x runs along world x, screen y
+	// along world z.
 	public static Camera MainCamera()
 	{
 		GameObject cam = Go("Main Camera", null, 0, 200, 0);
@@ -44,9 +45,9 @@ public static class Scenes
 	{
 		MainCamera();
 		Sound("Music").tag = "music";
+		// A sound of the menu's own, which the sound setting mutes.
 		Sound("ButtonClick");
 		GameObject canvas = Ui("Canvas", null);
-		canvas.AddComponent<Canvas>();
 		MainMenu m = Go("MainMenu").AddComponent<MainMenu>();
 		m.MainMenuBackground = Img("MainMenuBackground", canvas).gameObject;
 		Anim(m.MainMenuBackground, Controller("Background", Clip("expand", "expand", false)));
@@ -66,7 +67,6 @@ public static class Scenes
 
 		m.SinglePlayerMenuPanel = Ui("SinglePlayerMenuPanel", canvas);
 		m.SinglePlayerBack = Btn("SinglePlayerBack", m.SinglePlayerMenuPanel);
-		Btn("Tutorial", m.SinglePlayerMenuPanel);
 		m.SinglePlayerSurvival = Btn("SinglePlayerSurvival", m.SinglePlayerMenuPanel);
 		m.SinglePlayerVSAI = Btn("SinglePlayerVSAI", m.SinglePlayerMenuPanel);
 
@@ -110,7 +110,7 @@ public static class Scenes
 		Wall("Wall_West", -162, 0, 4, 220);
 		if (playground)
 		{
-			float[] spots = { -50, 45, 0, -45, 50, 45, -85, -65, 85, -65, 0, 80 };
+			float[] spots = { -50, 10, 50, -10, 0, -75, 0, 75, -90, 60, 90, -60 };
 			for (int i = 0; i < spots.Length; i += 2)
 			{
 				GameObject tree = Go("Tree", null, spots[i], 0, spots[i + 1]);
@@ -119,7 +119,6 @@ public static class Scenes
 				BoxCollider box = tree.AddComponent<BoxCollider>();
 				box.center = new Vector3(0, 10, 0);
 				box.size = new Vector3(8, 20, 8);
-				Rend<MeshRenderer>(tree);
 			}
 		}
 		foreach (string s in new[] { "ButtonClick2", "ButtonClick3", "OverdriveSound", "SprintSound", "AdvanceTrumpetCall", "MedicSound" })
@@ -157,8 +156,6 @@ public static class Scenes
 		gm.Button_Overdrive_Meter = Meter(gm.Button_Overdrive);
 		gm.Button_HoldPosition = Btn("Button_HoldPosition", ui);
 		gm.HoldPositionMeterRectTransform = Meter(gm.Button_HoldPosition);
-		GameObject left = Btn("Button_Left", ui).gameObject;
-		GameObject right = Btn("Button_Right", ui).gameObject;
 		GameObject scroll = Img("ScrollView_SoldierInfo", ui).gameObject;
 		scroll.GetComponent<Image>().enabled = false;
 		GameObject infoHolder = Ui("SoldierInfos_Holder", scroll);
@@ -174,8 +171,6 @@ public static class Scenes
 		gm.Canvas_GameOver.enabled = false;
 		GameObject finalScore = Txt("FinalScore", over).gameObject;
 		GameObject highScore = Txt("HighScore", over).gameObject;
-		Btn("Button_NewGame", over);
-		Btn("Button_GameOverMenu", over);
 
 		GameObject menu = Ui("InGameMenu", null);
 		menu.AddComponent<InGameMenu>();
@@ -183,15 +178,14 @@ public static class Scenes
 		GameObject menuButtons = Ui("Buttons", menu);
 		Btn("Button_Music", menuButtons, 1);
 		Btn("Button_Sound", menuButtons, 2);
-		Btn("Button_Surrender", menuButtons);
 		menuButtons.SetActive(false);
 
 		if (tutorial)
 		{
 			TutorialGameManager t = (TutorialGameManager)gm;
 			t.Button_TutorialContinue = Btn("Button_TutorialContinue", ui);
-			t.LeftButton = left;
-			t.RightButton = right;
+			t.LeftButton = Btn("Button_Left", ui).gameObject;
+			t.RightButton = Btn("Button_Right", ui).gameObject;
 			t.SoldierButtons = soldierButtons;
 			t.ActionButtons = actionButtons;
 			t.ScoreText = score;
@@ -212,15 +206,15 @@ public static class Scenes
 
 		// Prefabs (templates outside the scene), then the two sides.
 		Dictionary<string, GameObject> p = Prefabs();
-		gm.Faction1 = Side("Faction1", p, -100, infoHolder);
-		gm.Faction2 = Side("Faction2", p, 100, infoHolder);
+		gm.Faction1 = Side("Faction1", p, new Vector3(-100, 1, -40), infoHolder);
+		gm.Faction2 = Side("Faction2", p, new Vector3(100, 1, 40), infoHolder);
 		gm.Faction1.EnemyFaction = gm.Faction2;
 		gm.Faction2.EnemyFaction = gm.Faction1;
 		gm.Faction2.StandingSoldiersEnabled = endless;
 	}
 
-	// Each side starts on its own half, facing the other, and recruits there.
-	static Faction Side(string name, Dictionary<string, GameObject> p, float homeX, GameObject infoHolder)
+	// Each side starts on its own half, facing the other's, and recruits there.
+	static Faction Side(string name, Dictionary<string, GameObject> p, Vector3 home, GameObject infoHolder)
 	{
 		Faction f = Go(name).AddComponent<Faction>();
 		Go("Breadcrumbs", f.gameObject);
@@ -234,12 +228,12 @@ public static class Scenes
 		f.Prefab_Medic = p["Medic"];
 		f.Prefab_SoldierInfoButton = p["SoldierInfoButton"];
 		f.SoldierInfoHolder = infoHolder;
-		f.HomeLocation = new Vector3(homeX, 1, 0);
+		f.HomeLocation = home;
 		f.PlayableAreaTopLeft = new Vector3(-150, 0, 100);
 		f.PlayableAreaBottomRight = new Vector3(150, 0, -100);
 		// Recruits muster on the side's home lane, the line its leader first marches along.
-		f.SpawnableAreaTopLeft = new Vector3(homeX < 0 ? -140 : 60, 0, 2);
-		f.SpawnableAreaBottomRight = new Vector3(homeX < 0 ? -60 : 140, 0, -2);
+		f.SpawnableAreaTopLeft = new Vector3(home.x < 0 ? -140 : 60, 0, home.z + 2);
+		f.SpawnableAreaBottomRight = new Vector3(home.x < 0 ? -60 : 140, 0, home.z - 2);
 		return f;
 	}
 
@@ -283,7 +277,8 @@ public static class Scenes
 		return Controller("Soldier", clips.ToArray());
 	}
 
-	// A soldier: body collider, Rigidbody, animator, body and toque, hand, the three feelers and its sound sources.
+	// A soldier: body collider, Rigidbody, animator, body and toque, hand, the three feelers; the builder's shovel
+	// sounds and the snowman soldier's loading sound.
 	static GameObject Soldier<T>(GameObject go, RuntimeAnimatorController art, GameObject snowball) where T : Soldier
 	{
 		go.AddComponent<Rigidbody>();
@@ -299,12 +294,18 @@ public static class Scenes
 		Feeler("FrontFeeler", go, new Vector3(0, 4.5f, 3.5f), new Vector3(2, 10, 3));
 		Feeler("LeftFeeler", go, new Vector3(-1.5f, 4.5f, 2), new Vector3(1, 10, 4));
 		Feeler("RightFeeler", go, new Vector3(1.5f, 4.5f, 2), new Vector3(1, 10, 4));
-		GameObject shovels = Go("ShovelAudioSources", go);
-		for (int i = 1; i <= 4; i++)
+		if (typeof(T) == typeof(Builder))
 		{
-			Sound("Shovel" + i, shovels);
+			GameObject shovels = Go("ShovelAudioSources", go);
+			for (int i = 1; i <= 4; i++)
+			{
+				Sound("Shovel" + i, shovels);
+			}
 		}
-		Sound("Loading1", Go("LoadingAudioSources", go));
+		if (typeof(T) == typeof(SnowmanSoldier))
+		{
+			Sound("Loading1", Go("LoadingAudioSources", go));
+		}
 
 		T s = go.AddComponent<T>();
 		s.Body = bodyGO;
@@ -374,7 +375,6 @@ public static class Scenes
 		{
 			GameObject sphere = Go(n, manGO, 0, y += 3, 0);
 			sphere.AddComponent<SphereCollider>().radius = 0.5f;
-			Rend<MeshRenderer>(sphere);
 		}
 		Go("Outline", manGO).AddComponent<cakeslice.Outline>();
 		MeshRenderer toque = Rend<MeshRenderer>(Go("SnowmanToque", manGO, 0, 11, 0));
@@ -429,7 +429,6 @@ public static class Scenes
 	static GameObject Medic()
 	{
 		GameObject footprint = Prefab("Footprint");
-		Rend<MeshRenderer>(footprint);
 		GameObject go = Prefab("Medic");
 		go.AddComponent<CharacterController>().center = new Vector3(0, 1, 0);
 		AnimationClip walk = Clip("walk", null, true, 4);
@@ -441,7 +440,6 @@ public static class Scenes
 		}
 		Transform particles = Go("HealParticles", go).transform;
 		particles.gameObject.AddComponent<ParticleSystem>();
-		Rend<SkinnedMeshRenderer>(Go("Body", go));
 		Medic m = go.AddComponent<Medic>();
 		m.Prefab_Footprint = footprint;
 		m.FootPrints = feet;

@@ -34,9 +34,9 @@ public class BattleTests : Match
 		float rate = Player.CalculateResourcePointRate();
 
 		Click("Button_Snowfort", "Button_AddSnowfort_Click");
-		MouseOver(-40, 0);
+		MouseOver(-40, -40);
 		Engine.Frame();
-		Assert.InRange((Game.PlacingBuildingGO.transform.position - new Vector3(-40, 0, 0)).magnitude, 0, 0.01f);
+		Assert.InRange((Game.PlacingBuildingGO.transform.position - new Vector3(-40, 0, -40)).magnitude, 0, 0.01f);
 		Assert.True(Game.PlacingBuildingGO.GetComponent<PlacingSnowfort>().ValidPosition);
 		float points = Player.ResourcePoints;
 		LeftClick();
@@ -79,7 +79,7 @@ public class BattleTests : Match
 			Run(1.5f);
 		}
 		Click("Button_Snowman", "Button_AddSnowman_Click");
-		MouseOver(-20, 3);
+		MouseOver(-20, -37);
 		Engine.Frame();
 		LeftClick();
 		SnowmanSoldier man = (SnowmanSoldier)Player.SnowmanSoldiers.Single();
@@ -98,7 +98,7 @@ public class BattleTests : Match
 		Start();
 		QuietEnemy();
 		Enemy.Ready = true;
-		Assert.True(Enemy.PlaceSnowfort(new Vector3(-40, 0, 0)));
+		Assert.True(Enemy.PlaceSnowfort(new Vector3(-40, 0, -40)));
 		SnowfortSoldier fort = (SnowfortSoldier)Enemy.SnowfortSoldiers.Single();
 		int score = Player.Score;
 		Run(9);
@@ -133,8 +133,8 @@ public class BattleTests : Match
 		Start();
 		QuietEnemy();
 		Enemy.Ready = true;
-		Assert.True(Player.PlaceSnowfort(new Vector3(-30, 0, 5.5f)));
-		Assert.True(Enemy.PlaceSnowfort(new Vector3(0, 0, 5.5f)));
+		Assert.True(Player.PlaceSnowfort(new Vector3(-30, 0, -34.5f)));
+		Assert.True(Enemy.PlaceSnowfort(new Vector3(0, 0, -34.5f)));
 		SnowfortSoldier own = (SnowfortSoldier)Player.SnowfortSoldiers.Single();
 		SnowfortSoldier theirs = (SnowfortSoldier)Enemy.SnowfortSoldiers.Single();
 		foreach (SnowfortSoldier fort in new[] { own, theirs })

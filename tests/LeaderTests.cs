@@ -10,8 +10,8 @@ public class LeaderTests : Match
 		Start("1VSAI_Playground");
 		QuietEnemy();
 		Soldier leader = Player.Leader;
-		// Heading north, straight at the tree at (-50, 45).
-		leader.transform.position = new Vector3(-50, 1, 15);
+		// Heading north, straight at the tree at (-50, 10).
+		leader.transform.position = new Vector3(-50, 1, -20);
 		leader.Rotate(-90);
 		Run(4);
 		Assert.True(leader == null);
@@ -81,12 +81,12 @@ public class LeaderTests : Match
 		Player.Leader.CurrentLoad = 0;
 		Player.Leader.transform.position = new Vector3(-140, 1, -95);
 		Soldier leader = Enemy.Leader;
-		// Heading north, straight at the tree at (50, 45).
-		leader.transform.position = new Vector3(50, 1, 5);
+		// Heading north, straight at the tree at (50, -10).
+		leader.transform.position = new Vector3(50, 1, -40);
 		leader.Rotate(90);
 		Run(10);
 		Assert.False(leader.Dead);
-		Assert.InRange(leader.transform.position.z, 5, 40);
+		Assert.InRange(leader.transform.position.z, -40, -5);
 		Assert.NotEqual(0, Mathf.RoundToInt(leader.transform.eulerAngles.y));
 
 		bool drafted = false, built = false;

@@ -16,8 +16,8 @@ public class MatchTests : Match
 		Assert.InRange(Game.Faction1.ResourcePoints, 900, 901);
 		Assert.InRange(Game.Faction2.ResourcePoints, 1300, 1301);
 		Assert.True(Game.Faction1.Player);
-		Assert.Equal(new Vector3(-100, 1, 0), Game.Faction1.Leader.transform.position);
-		Assert.Equal(new Vector3(100, 1, 0), Game.Faction2.Leader.transform.position);
+		Assert.Equal(Game.Faction1.HomeLocation, Game.Faction1.Leader.transform.position);
+		Assert.Equal(Game.Faction2.HomeLocation, Game.Faction2.Leader.transform.position);
 		Run(0.2f);
 		Assert.True(Game.Canvas_UI.enabled);
 		Assert.Equal(Color.red, Game.Text_ResourcePoints.color);
@@ -36,7 +36,7 @@ public class MatchTests : Match
 		Vector3 from = leader.transform.position;
 		Run(1);
 		Assert.True(leader.transform.position.x > from.x + 3);
-		Assert.InRange(leader.transform.position.z, -0.5f, 0.5f);
+		Assert.InRange(leader.transform.position.z, from.z - 0.5f, from.z + 0.5f);
 
 		Input.PressKey(KeyCode.LeftArrow);
 		Engine.Frame();
