@@ -28,6 +28,7 @@ public class BattleTests : Match
 	[Fact]
 	public void FortIsPlacedWhereTheMouseClicksLoadedByTheTailBuiltAndRaisesTheCapAndIncome()
 	{
+		SignIn();
 		Start();
 		QuietEnemy();
 		RecruitInFront(2);
@@ -64,6 +65,7 @@ public class BattleTests : Match
 		Assert.Equal(6, Player.MaxSoldiers);
 		Assert.True(Player.CalculateResourcePointRate() > rate);
 		Assert.Equal(1, PlayerPrefs.GetInt("BuildingsBuilt"));
+		Assert.Contains("progress YOUR_ACHIEVEMENT_ID_1 1", Social.Reported);
 	}
 
 	[Fact]

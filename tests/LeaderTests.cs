@@ -105,4 +105,25 @@ public class LeaderTests : Match
 		Assert.True(Enemy.HoldPositionStartTime > 0);
 		Assert.True(leader.Kneeling);
 	}
+
+	[Fact]
+	public void AiPromotesItsWoundedAndSendsAMedicToItsLeader()
+	{
+		Start();
+		Soldier leader = Enemy.Leader;
+		leader.Experience = 50;
+		Run(1.1f);
+		Assert.Equal(0, leader.CurrentLevel);
+		leader.Health = 1;
+		Run(1.1f);
+		Assert.Equal(1, leader.CurrentLevel);
+		Assert.Equal(leader.MaxHealth, leader.Health);
+		Assert.Empty(Enemy.Medics);
+
+		leader.Health = 3;
+		Enemy.MedicReadyMeter = 100;
+		Run(1.1f);
+		Assert.Single(Enemy.Medics);
+		Assert.Same(Enemy, Enemy.Medics[0].CurrentFaction);
+	}
 }
