@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace ProBuilder2.Common
 {
-    public enum Axis { Right, Left, Up, Down, Forward, Backward }
+    public enum Axis { Right, Left, Up, Forward, Backward }
 
     public static class pb_Constant
     {

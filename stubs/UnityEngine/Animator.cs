@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Animator, RuntimeAnimatorController, AnimationClip and AnimationEvent: clips play while the
 // parameter they are tied to is set, and their events reach the animator's object as messages when their time passes.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -24,22 +23,18 @@ namespace UnityEngine
 
     public sealed class AnimationEvent
     {
-        public float time, floatParameter;
-        public string functionName, stringParameter;
+        public float time;
+        public string functionName;
         public int intParameter;
-        public Object objectReferenceParameter;
-        public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
     }
 
     public class Animator : Behaviour
     {
         RuntimeAnimatorController controller;
         Dictionary<string, float> values = new Dictionary<string, float>();
-        HashSet<string> triggers = new HashSet<string>();
         Dictionary<AnimationClip, ClipState> states = new Dictionary<AnimationClip, ClipState>();
-        public float speed = 1;
 
-        class ClipState { public bool playing, finished, triggered; public float time; }
+        class ClipState { public bool playing, finished; public float time; }
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -48,7 +43,6 @@ namespace UnityEngine
             {
                 controller = value;
                 values = value != null ? new Dictionary<string, float>(value.Defaults) : new Dictionary<string, float>();
-                triggers.Clear();
                 states.Clear();
             }
         }
@@ -59,15 +53,11 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { values[name] = value; }
         public float GetFloat(string name) { return Get(name); }
         public void SetInteger(string name, int value) { values[name] = value; }
-        public int GetInteger(string name) { return (int)Get(name); }
-        public void SetTrigger(string name) { values[name] = 1; triggers.Add(name); }
-        public void ResetTrigger(string name) { values[name] = 0; }
 
         protected internal override void OnCloned()
         {
             values = new Dictionary<string, float>(values);
-            triggers = new HashSet<string>(triggers);
-            states = states.ToDictionary(p => p.Key, p => new ClipState { playing = p.Value.playing, finished = p.Value.finished, triggered = p.Value.triggered, time = p.Value.time });
+            states = states.ToDictionary(p => p.Key, p => new ClipState { playing = p.Value.playing, finished = p.Value.finished, time = p.Value.time });
         }
 
         bool Wanted(AnimationClip clip)
@@ -94,20 +84,17 @@ namespace UnityEngine
                 {
                     if (!wanted) { s.playing = false; s.finished = false; continue; }
                     s.playing = true; s.finished = false; s.time = 0;
-                    s.triggered = clip.Parameter != null && triggers.Remove(clip.Parameter);
-                    if (s.triggered) values[clip.Parameter] = 0;
                     Fire(clip, -1, 0);
                 }
-                else if (!wanted && !s.triggered) { s.playing = false; continue; }
+                else if (!wanted) { s.playing = false; continue; }
                 if (s.finished || destroyed) continue;
-                float rate = speed * (clip.SpeedParameter != null ? Get(clip.SpeedParameter) : 1);
+                float rate = clip.SpeedParameter != null ? Get(clip.SpeedParameter) : 1;
                 float from = s.time, to = s.time + dt * rate;
                 if (clip.length <= 0) { s.finished = !clip.isLooping; continue; }
                 while (to >= clip.length && !destroyed)
                 {
                     Fire(clip, from, clip.length);
-                    if (!clip.isLooping || (s.triggered && !wanted)) { s.finished = true; to = clip.length; if (s.triggered && !wanted) s.playing = false; break; }
-                    s.triggered = false;
+                    if (!clip.isLooping) { s.finished = true; to = clip.length; break; }
                     to -= clip.length; from = 0;
                     Fire(clip, -1, 0);
                 }
@@ -124,9 +111,8 @@ namespace UnityEngine
                 if (destroyed || !(e.time > from && e.time <= to)) continue;
                 var ev = e;
                 bool received = Engine.Send(gameObject, e.functionName, t =>
-                    t == typeof(int) ? ev.intParameter : t == typeof(float) ? ev.floatParameter : t == typeof(string) ? ev.stringParameter
-                    : t == typeof(AnimationEvent) ? ev : (object)ev.objectReferenceParameter);
-                if (!received && e.messageOptions == SendMessageOptions.RequireReceiver)
+                    t == typeof(int) ? ev.intParameter : t == typeof(AnimationEvent) ? ev : null);
+                if (!received)
                     Debug.LogError("AnimationEvent '" + e.functionName + "' on animation '" + clip.name + "' has no receiver!");
             }
         }

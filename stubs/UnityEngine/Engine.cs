@@ -254,10 +254,9 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        // Scene change: every scene object except those kept with DontDestroyOnLoad.
         internal static void DestroyScene()
         {
-            foreach (var go in SceneObjects().Where(g => g.transform.parent == null && !g.keepOnLoad).ToList()) DestroyNow(go);
+            foreach (var go in SceneObjects().Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
             invokes.RemoveAll(i => i.target.destroyed);
             coroutines.RemoveAll(c => c.owner.destroyed);
             pendingDestroys.RemoveAll(p => p.Key == null);
@@ -266,24 +265,22 @@ namespace UnityEngine
 
     public static class Time
     {
-        static double now, unscaledNow, sinceLoad;
-        static float scale = 1, fixedDelta = -1;
+        static double now, sinceLoad;
+        static float scale = 1;
 
         public static float time { get { return (float)now; } }
-        public static float unscaledTime { get { return (float)unscaledNow; } }
-        public static float realtimeSinceStartup { get { return (float)unscaledNow; } }
         public static float timeSinceLevelLoad { get { return (float)sinceLoad; } }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get { return scale; } set { scale = Math.Max(0, value); } }
-        public static float fixedDeltaTime { get { return fixedDelta > 0 ? fixedDelta : 1f / Engine.FrameRate; } set { fixedDelta = value; } }
+        public static float fixedDeltaTime { get { return 1f / Engine.FrameRate; } }
 
         internal static void Reset()
         {
-            now = unscaledNow = sinceLoad = 0;
+            now = sinceLoad = 0;
             deltaTime = unscaledDeltaTime = 0;
-            frameCount = 0; scale = 1; fixedDelta = -1;
+            frameCount = 0; scale = 1;
         }
         internal static void LevelLoaded() { sinceLoad = 0; }
         internal static void Advance()
@@ -291,7 +288,6 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = 1f / Engine.FrameRate;
             deltaTime = unscaledDeltaTime * scale;
-            unscaledNow += 1.0 / Engine.FrameRate;
             now += (double)scale / Engine.FrameRate;
             sinceLoad += (double)scale / Engine.FrameRate;
         }

@@ -11,7 +11,7 @@ namespace UnityEngine
         internal List<Component> components = new List<Component>();
         Transform ownTransform;
         bool activeSelfFlag = true;
-        internal bool template, keepOnLoad;
+        internal bool template;
         int layerIndex;
         public string tag = "Untagged";
         public int layer
@@ -55,8 +55,6 @@ namespace UnityEngine
                     }
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         internal void Attach(Component c)
         {
             c.ownerObject = this;
@@ -76,8 +74,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             if (type == typeof(RectTransform))
             {
                 if (!(ownTransform is RectTransform)) ReplaceTransform(new RectTransform());
@@ -101,13 +98,11 @@ namespace UnityEngine
             foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         // The object's own component is found even while the object is inactive (the tutorial tints hidden buttons).
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive) { return GetComponent(type) ?? GetComponentsInChildren(type, includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
@@ -127,13 +122,11 @@ namespace UnityEngine
             }
             return null;
         }
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName) { SendMessage(methodName, null); }
+        public void SendMessage(string methodName, object value)
         {
             if (!activeInHierarchy) return;
-            if (!Engine.Send(this, methodName, value, value != null) && options == SendMessageOptions.RequireReceiver)
+            if (!Engine.Send(this, methodName, value, value != null))
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
         public static GameObject Find(string name)
@@ -157,6 +150,4 @@ namespace UnityEngine
             return Engine.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         }
     }
-
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 }

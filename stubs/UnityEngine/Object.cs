@@ -39,32 +39,14 @@ namespace UnityEngine
             return copy;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Clone(original, null, true, position, rotation);
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, true, position, rotation);
-        }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0); }
         public static void Destroy(Object obj, float t)
         {
             if (!Alive(obj)) return;
             Engine.pendingDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
-        }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object target)
-        {
-            var go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
         }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -89,7 +71,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-        public static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        public static Object Clone(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject go = original as GameObject ?? (original as Component)?.gameObject;
@@ -108,7 +90,6 @@ namespace UnityEngine
             {
                 var c = (GameObject)o.CloneShallow();
                 c.template = false;
-                c.keepOnLoad = false;
                 map[o] = c;
                 copies.Add(c);
                 foreach (var comp in o.components)
@@ -128,13 +109,8 @@ namespace UnityEngine
             root.name = go.name + "(Clone)";
             var t = root.transform;
             t.parentTransform = null;
-            if (parent != null)
-            {
-                if (position == null && worldStays) { var p = go.transform.position; var r = go.transform.rotation; t.SetParent(parent, false); t.position = p; t.rotation = r; }
-                else t.SetParent(parent, false);
-            }
-            else if (position == null) { t.localPosition = go.transform.position; t.localRotation = go.transform.rotation; }
-            if (position != null) { t.position = position.Value; t.rotation = rotation.Value; }
+            if (parent != null) t.SetParent(parent, false);
+            else { t.localPosition = go.transform.position; t.localRotation = go.transform.rotation; }
             foreach (var c in copies) Engine.Register(c);
             foreach (var c in copies)
                 foreach (var comp in c.components.ToArray())

@@ -1,26 +1,13 @@
-// Stand-in for UnityEngine.ParticleSystem (counts emitted particles over their lifetime; nothing is drawn).
-using System.Collections.Generic;
-
+// Stand-in for UnityEngine.ParticleSystem (keeps the start colour; nothing is emitted or drawn).
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
         private MinMaxGradient startColor = new MinMaxGradient(Color.white);
-        private float startLifetime = 5f;
-        private List<float> deathTimes = new List<float>();
 
         public MainModule main { get { return new MainModule(this); } }
 
-        public int particleCount
-        {
-            get { deathTimes.RemoveAll(t => t <= Time.time); return deathTimes.Count; }
-        }
-
-        public void Emit(int count)
-        {
-            for (int i = 0; i < count; i++)
-                deathTimes.Add(Time.time + startLifetime);
-        }
+        public void Emit(int count) { }
 
         // A view of the system's settings: setting through it changes the system.
         public struct MainModule
@@ -34,7 +21,6 @@ namespace UnityEngine
 
             public MinMaxGradient startColor
             {
-                get { return system.startColor; }
                 set { system.startColor = value; }
             }
         }

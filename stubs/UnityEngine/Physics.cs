@@ -6,21 +6,14 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
-    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
-    [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
-
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         static readonly bool[,] ignored = new bool[32, 32];
         static Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { ignored[layer1, layer2] = ignored[layer2, layer1] = ignore; }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored[layer1, layer2]; }
 
         internal static void Reset()
         {
@@ -55,7 +48,6 @@ namespace UnityEngine
             // The ground: nothing with a Rigidbody sinks below y = 0.
             foreach (var p in parts)
             {
-                if (p.Key.isKinematic) continue;
                 float bottom = float.MaxValue;
                 foreach (var c in p.Value) if (!c.isTrigger) bottom = Mathf.Min(bottom, c.box.min.y);
                 if (bottom < 0 && bottom != float.MaxValue) Shift(p.Key, p.Value, new Vector3(0, -bottom, 0));
@@ -106,7 +98,7 @@ namespace UnityEngine
         // A moving body is pushed out of a solid collider that does not move, along the shallowest axis.
         static void Separate(Collider a, Collider b, Dictionary<Rigidbody, List<Collider>> parts)
         {
-            bool aFree = a.body != null && !a.body.isKinematic, bFree = b.body != null && !b.body.isKinematic;
+            bool aFree = a.body != null, bFree = b.body != null;
             if (aFree == bFree) return;
             var mover = aFree ? a : b; var other = aFree ? b : a;
             Bounds m = mover.box, o = other.box;
@@ -132,8 +124,8 @@ namespace UnityEngine
             else
             {
                 Collision ab = null, ba = null;
-                if (Alive(a) && Alive(b)) Engine.Send(a.gameObject, "OnCollision" + phase, t => ab = ab ?? MakeCollision(a, b));
-                if (Alive(a) && Alive(b)) Engine.Send(b.gameObject, "OnCollision" + phase, t => ba = ba ?? MakeCollision(b, a));
+                if (Alive(a) && Alive(b)) Engine.Send(a.gameObject, "OnCollision" + phase, t => ab = ab ?? new Collision { collider = b });
+                if (Alive(a) && Alive(b)) Engine.Send(b.gameObject, "OnCollision" + phase, t => ba = ba ?? new Collision { collider = a });
             }
         }
         static void SendTrigger(Collider self, Collider other, string message)
@@ -143,59 +135,28 @@ namespace UnityEngine
             Engine.Send(self.gameObject, message, other, true);
             if (rb != null && rb.gameObject != self.gameObject && !rb.gameObject.destroyed) Engine.Send(rb.gameObject, message, other, true);
         }
-        static Collision MakeCollision(Collider self, Collider other)
-        {
-            Bounds a = self.bounds, b = other.bounds;
-            var point = (Vector3.Max(a.min, b.min) + Vector3.Min(a.max, b.max)) / 2;
-            var rbSelf = self.attachedRigidbody; var rbOther = other.attachedRigidbody;
-            var v = (rbSelf != null ? rbSelf.velocity : Vector3.zero) - (rbOther != null ? rbOther.velocity : Vector3.zero);
-            var normal = (a.center - b.center).normalized;
-            return new Collision
-            {
-                collider = other, rigidbody = rbOther, relativeVelocity = v,
-                contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } }
-            };
-        }
 
         // Raycasts: solid (non-trigger) enabled colliders on active objects, by their turned boxes.
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            var hits = RaycastAll(ray, maxDistance, layerMask, q);
+            var hits = RaycastAll(ray, maxDistance, layerMask);
             hitInfo = hits.Length > 0 ? hits.OrderBy(h => h.distance).First() : default(RaycastHit);
             return hits.Length > 0;
         }
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            return Raycast(ray, out _, maxDistance, layerMask, q);
+            return RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, q);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(new Ray(origin, direction), out _, maxDistance, layerMask, q);
-        }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-        {
-            return RaycastAll(new Ray(origin, direction), maxDistance, layerMask, q);
-        }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             var hits = new List<RaycastHit>();
-            bool triggers = q == QueryTriggerInteraction.Collide;
             foreach (var c in LiveColliders())
             {
-                if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !triggers)) continue;
-                if (c.OrientedBox.IntersectRay(ray, out float d, out Vector3 normal) && d <= maxDistance)
-                    hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = normal });
+                if ((layerMask & (1 << c.gameObject.layer)) == 0 || c.isTrigger) continue;
+                if (c.OrientedBox.IntersectRay(ray, out float d) && d <= maxDistance)
+                    hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) });
             }
             return hits.ToArray();
-        }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-        {
-            return LiveColliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && (q != QueryTriggerInteraction.Ignore || !c.isTrigger)
-                && (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
         }
     }
 
@@ -237,7 +198,6 @@ namespace UnityEngine
                 };
             }
         }
-        public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
     }
 
     public class BoxCollider : Collider
@@ -247,118 +207,61 @@ namespace UnityEngine
     }
     public class SphereCollider : Collider
     {
-        public Vector3 center; public float radius = 0.5f;
-        internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2); } }
+        public float radius = 0.5f;
+        internal override Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.one * radius * 2); } }
     }
     public class CapsuleCollider : Collider
     {
-        public Vector3 center; public float radius = 0.5f, height = 2; public int direction = 1;
+        public Vector3 center; public float radius = 0.5f, height = 2;
         internal override Bounds LocalBounds
         {
-            get { var s = Vector3.one * radius * 2; s[direction] = Mathf.Max(height, radius * 2); return new Bounds(center, s); }
+            get { var s = Vector3.one * radius * 2; s.y = Mathf.Max(height, radius * 2); return new Bounds(center, s); }
         }
     }
     public class CharacterController : Collider
     {
-        public Vector3 center; public float radius = 0.5f, height = 2;
-        Vector3 moveVelocity; float fallSpeed;
+        public Vector3 center;
+        float fallSpeed;
         public bool isGrounded { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
-        public Vector3 velocity { get { return moveVelocity; } }
-        internal override Bounds LocalBounds { get { return new Bounds(center, new Vector3(radius * 2, Mathf.Max(height, radius * 2), radius * 2)); } }
+        // The engine's default capsule: radius 0.5, height 2.
+        internal override Bounds LocalBounds { get { return new Bounds(center, new Vector3(1, 2, 1)); } }
 
         // Speed in units per second along the ground; gravity is added, as the engine's SimpleMove does.
         public bool SimpleMove(Vector3 speed)
         {
             fallSpeed = isGrounded ? 0 : fallSpeed + Physics.gravity.y * Time.deltaTime;
-            Move(new Vector3(speed.x, fallSpeed, speed.z) * Time.deltaTime);
-            return isGrounded;
-        }
-        public CollisionFlags Move(Vector3 motion)
-        {
-            var start = transform.position;
-            transform.position += motion;
+            transform.position += new Vector3(speed.x, fallSpeed, speed.z) * Time.deltaTime;
             var bottom = bounds.min.y;
             isGrounded = bottom <= 0.001f;
             if (bottom < 0) transform.position += new Vector3(0, -bottom, 0);
-            if (Time.deltaTime > 0) moveVelocity = (transform.position - start) / Time.deltaTime;
-            collisionFlags = isGrounded ? CollisionFlags.Below : CollisionFlags.None;
-            return collisionFlags;
+            return isGrounded;
         }
     }
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity, angularVelocity;
-        public float mass = 1, drag, angularDrag = 0.05f, maxAngularVelocity = 7;
-        public bool useGravity = true, isKinematic;
-        public RigidbodyConstraints constraints;
+        public Vector3 velocity;
+        public bool useGravity = true;
 
-        public bool freezeRotation
-        {
-            get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-            set { if (value) constraints |= RigidbodyConstraints.FreezeRotation; else constraints &= ~RigidbodyConstraints.FreezeRotation; }
-        }
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            if (isKinematic) return;
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
-        }
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * force, mode); }
         internal void Step(float dt)
         {
-            if (isKinematic) return;
             if (useGravity) velocity += Physics.gravity * dt;
-            if (drag > 0) velocity *= Mathf.Clamp01(1 - drag * dt);
-            if (angularDrag > 0) angularVelocity *= Mathf.Clamp01(1 - angularDrag * dt);
-            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
-            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
-            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0;
-            if ((constraints & RigidbodyConstraints.FreezeRotationX) != 0) angularVelocity.x = 0;
-            if ((constraints & RigidbodyConstraints.FreezeRotationY) != 0) angularVelocity.y = 0;
-            if ((constraints & RigidbodyConstraints.FreezeRotationZ) != 0) angularVelocity.z = 0;
-            angularVelocity = Vector3.ClampMagnitude(angularVelocity, maxAngularVelocity);
             transform.position += velocity * dt;
-            if (angularVelocity.sqrMagnitude > 0) transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt * Mathf.Rad2Deg, angularVelocity) * transform.rotation;
         }
     }
 
     public class Collision
     {
         public Collider collider;
-        public Rigidbody rigidbody;
-        public Vector3 relativeVelocity;
-        public ContactPoint[] contacts;
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public int contactCount { get { return contacts.Length; } }
-        public ContactPoint GetContact(int index) { return contacts[index]; }
-    }
-
-    public struct ContactPoint
-    {
-        public Vector3 point, normal;
-        public Collider thisCollider, otherCollider;
     }
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
+        public Vector3 point;
         public float distance;
         public Collider collider;
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public struct Bounds
@@ -366,35 +269,27 @@ namespace UnityEngine
         Vector3 c, e;
         public Bounds(Vector3 center, Vector3 size) { c = center; e = size * 0.5f; }
         public Vector3 center { get { return c; } set { c = value; } }
-        public Vector3 size { get { return e * 2; } set { e = value * 0.5f; } }
-        public Vector3 extents { get { return e; } set { e = value; } }
-        public Vector3 min { get { return c - e; } set { SetMinMax(value, max); } }
-        public Vector3 max { get { return c + e; } set { SetMinMax(min, value); } }
-        public void SetMinMax(Vector3 min, Vector3 max) { e = (max - min) * 0.5f; c = min + e; }
-        public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
-        public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-        public bool Contains(Vector3 p) { return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z; }
-        public bool Intersects(Bounds b) { return min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z; }
-        public Vector3 ClosestPoint(Vector3 p) { return Vector3.Max(min, Vector3.Min(max, p)); }
+        public Vector3 extents { get { return e; } }
+        public Vector3 min { get { return c - e; } }
+        public Vector3 max { get { return c + e; } }
 
         // Slab test; a ray starting inside the box does not hit it (as with the engine's colliders).
-        internal bool IntersectRay(Ray ray, out float distance, out Vector3 normal)
+        internal bool IntersectRay(Ray ray, out float distance)
         {
-            distance = 0; normal = Vector3.zero;
-            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity; int axis = 0;
+            distance = 0;
+            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             Vector3 o = ray.origin, d = ray.direction, lo = min, hi = max;
             for (int k = 0; k < 3; k++)
             {
                 if (Math.Abs(d[k]) < 1e-9f) { if (o[k] < lo[k] || o[k] > hi[k]) return false; continue; }
                 float t1 = (lo[k] - o[k]) / d[k], t2 = (hi[k] - o[k]) / d[k];
                 if (t1 > t2) (t1, t2) = (t2, t1);
-                if (t1 > tmin) { tmin = t1; axis = k; }
+                if (t1 > tmin) tmin = t1;
                 if (t2 < tmax) tmax = t2;
                 if (tmin > tmax) return false;
             }
             if (tmin < 0) return false;
             distance = tmin;
-            normal[axis] = d[axis] > 0 ? -1 : 1;
             return true;
         }
         public override string ToString() { return "Center: " + c + ", Extents: " + e; }
@@ -428,16 +323,13 @@ namespace UnityEngine
         }
 
         // Slab test in the box's own frame; a ray starting inside does not hit it.
-        public bool IntersectRay(Ray ray, out float distance, out Vector3 normal)
+        public bool IntersectRay(Ray ray, out float distance)
         {
-            distance = 0; normal = Vector3.zero;
             var rel = ray.origin - center;
             var o = new Vector3(Vector3.Dot(rel, x), Vector3.Dot(rel, y), Vector3.Dot(rel, z));
             var dir = new Vector3(Vector3.Dot(ray.direction, x), Vector3.Dot(ray.direction, y), Vector3.Dot(ray.direction, z));
             var local = new Bounds(Vector3.zero, half * 2);
-            if (!local.IntersectRay(new Ray(o, dir), out distance, out Vector3 n)) return false;
-            normal = x * n.x + y * n.y + z * n.z;
-            return true;
+            return local.IntersectRay(new Ray(o, dir), out distance);
         }
     }
 
@@ -451,16 +343,8 @@ namespace UnityEngine
             names[14] = "Faction1_Feelers"; names[15] = "Faction2_Feelers"; names[16] = "Faction1_Snowballs"; names[17] = "Faction2_Snowballs";
         }
         int mask;
-        public int value { get { return mask; } set { mask = value; } }
-        public static implicit operator int(LayerMask m) { return m.mask; }
+        public int value { get { return mask; } }
         public static implicit operator LayerMask(int i) { return new LayerMask { mask = i }; }
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) { var l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
     }
 }

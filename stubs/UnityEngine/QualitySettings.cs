@@ -15,15 +15,5 @@ namespace UnityEngine
         {
             level = Mathf.Clamp(index, 0, names.Length - 1);
         }
-
-        public static void IncreaseLevel(bool applyExpensiveChanges = false)
-        {
-            SetQualityLevel(level + 1);
-        }
-
-        public static void DecreaseLevel(bool applyExpensiveChanges = false)
-        {
-            SetQualityLevel(level - 1);
-        }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public Material[] sharedMaterials
         {
-            get { return (Material[])shared.Clone(); }
             set { shared = value == null ? new Material[0] : (Material[])value.Clone(); ownCopies = false; }
         }
 
@@ -31,13 +30,6 @@ namespace UnityEngine
         public Material[] materials
         {
             get { MakeOwnCopies(); return (Material[])shared.Clone(); }
-            set { sharedMaterials = value; ownCopies = true; }
-        }
-
-        public Material material
-        {
-            get { MakeOwnCopies(); return sharedMaterial; }
-            set { sharedMaterial = value; ownCopies = true; }
         }
 
         private void MakeOwnCopies()

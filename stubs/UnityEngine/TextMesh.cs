@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.TextMesh and TextAnchor (3D text; the text is kept, not drawn).
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { MiddleCenter }
 
     [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component
