@@ -34,7 +34,7 @@ public class BattleTests : Match
 		RecruitInFront(2);
 		float rate = Player.CalculateResourcePointRate();
 
-		Click("Button_Snowfort", "Button_AddSnowfort_Click");
+		Click("Button_AddSnowfort_Click");
 		MouseOver(-40, -40);
 		Engine.Frame();
 		Assert.InRange((Game.PlacingBuildingGO.transform.position - new Vector3(-40, 0, -40)).magnitude, 0, 0.01f);
@@ -47,13 +47,13 @@ public class BattleTests : Match
 		Assert.True(GameObject.Find("ButtonClick2").GetComponent<AudioSource>().isPlaying);
 
 		// The same spot again is refused; the button again cancels.
-		Click("Button_Snowfort", "Button_AddSnowfort_Click");
+		Click("Button_AddSnowfort_Click");
 		Engine.Frame();
 		Assert.False(Game.PlacingBuildingGO.GetComponent<PlacingSnowfort>().ValidPosition);
 		LeftClick();
 		Assert.True(GameObject.Find("ButtonClick3").GetComponent<AudioSource>().isPlaying);
 		Assert.Single(Player.SnowfortSoldiers);
-		Click("Button_Snowfort", "Button_AddSnowfort_Click");
+		Click("Button_AddSnowfort_Click");
 		Engine.Frame();
 		Assert.Null(Object.FindObjectOfType<PlacingSnowfort>());
 
@@ -80,7 +80,7 @@ public class BattleTests : Match
 			RecruitInFront(type);
 			Run(1.5f);
 		}
-		Click("Button_Snowman", "Button_AddSnowman_Click");
+		Click("Button_AddSnowman_Click");
 		MouseOver(-20, -37);
 		Engine.Frame();
 		LeftClick();

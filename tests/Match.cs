@@ -21,8 +21,8 @@ public abstract class Match : Play
 		Enemy = Game.Faction2;
 	}
 
-	// What the host's click on a HUD button does.
-	protected static void Click(string button, string method, object argument = null)
+	// What the host's click on a HUD button does: the button's message to the GameManager.
+	protected static void Click(string method, object argument = null)
 	{
 		if (argument == null)
 		{
@@ -45,7 +45,7 @@ public abstract class Match : Play
 
 	protected Soldier Recruit(int type)
 	{
-		Click("Button_Hurler", "Button_AddSoldier_Click", type);
+		Click("Button_AddSoldier_Click", type);
 		return Player.DraftedSoldiers.Last();
 	}
 

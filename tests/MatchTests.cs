@@ -106,7 +106,7 @@ public class MatchTests : Match
 		QuietEnemy();
 		Soldier leader = Player.Leader;
 		leader.CurrentLoad = 0;
-		Click("Button_HoldPosition", "Button_HoldPosition_Down");
+		Click("Button_HoldPosition_Down");
 		Run(2);
 		Vector3 held = leader.transform.position;
 		Assert.True(leader.Kneeling);
@@ -115,7 +115,7 @@ public class MatchTests : Match
 		Run(0.5f);
 		Assert.InRange((leader.transform.position - held).magnitude, 0, 0.1f);
 
-		Click("Button_HoldPosition", "Button_HoldPosition_Up");
+		Click("Button_HoldPosition_Up");
 		Run(1);
 		Assert.False(leader.Kneeling);
 		Assert.True((leader.transform.position - held).magnitude > 3);
@@ -127,12 +127,12 @@ public class MatchTests : Match
 	{
 		Start(seconds: 5.5f);
 		QuietEnemy();
-		Click("Button_HoldPosition", "Button_HoldPosition_Down");
+		Click("Button_HoldPosition_Down");
 		Run(5.2f);
 		Assert.True(Player.HoldPositionMeterDepleted);
 		Assert.Equal(0f, Player.HoldPositionStartTime);
 		Assert.False(Player.Leader.Kneeling);
-		Click("Button_HoldPosition", "Button_HoldPosition_Down");
+		Click("Button_HoldPosition_Down");
 		Run(2);
 		Assert.Equal(0f, Player.HoldPositionStartTime);
 		Run(3.5f);
@@ -148,7 +148,7 @@ public class MatchTests : Match
 		QuietEnemy();
 		Player.MedicReadyMeter = 100;
 		Player.Leader.Health = 3;
-		Click("Button_Medic", "Button_Medic_Click");
+		Click("Button_Medic_Click");
 		Medic medic = Player.Medics.Single();
 		Assert.Equal(0, Player.MedicReadyMeter, 0);
 		Assert.True((medic.transform.position - Player.Leader.transform.position).magnitude <= 60);
@@ -171,8 +171,8 @@ public class MatchTests : Match
 		Run(1);
 		float walked = leader.transform.position.x - x;
 
-		Click("Button_Sprint", "Button_Sprint_Click");
-		Click("Button_Overdrive", "Button_Overdrive_Click");
+		Click("Button_Sprint_Click");
+		Click("Button_Overdrive_Click");
 		Run(0.1f);
 		x = leader.transform.position.x;
 		Run(1);
@@ -212,7 +212,7 @@ public class MatchTests : Match
 		Assert.False(Game.Button_Upgrade_IncreaseRange.gameObject.activeSelf);
 		Assert.Equal("Increase Ammo Capacity\r\nCost: 50 R Points", Game.Button_Upgrade_IncreaseLoad.transform.Find("Description").GetComponent<TextMeshProUGUI>().text);
 		int load = Player.Leader.MaxLoad;
-		Click("btn_IncreaseLoad", "UpgradeSoldier", 0);
+		Click("UpgradeSoldier", 0);
 		Assert.Equal(load + 1, Player.Leader.MaxLoad);
 		Assert.Equal(1, Player.Leader.CurrentLevel);
 		Assert.False(Player.Leader.ReadyToLevel);
