@@ -399,12 +399,11 @@ public class Faction : MonoBehaviour
     /// </summary>
     public void Update()
     {
-        // List.Remove removes only the first match, so this clears at most one destroyed entry per
-        // list each frame; Unity's == null also matches destroyed objects.
-        SnowmanSoldiers.Remove(null);
-        SnowfortSoldiers.Remove(null);
-        MarchingSoldiers.Remove(null);
-        DraftedSoldiers.Remove(null);
+        // Destroyed soldiers are dropped from the lists; Unity's == null matches destroyed objects.
+        SnowmanSoldiers.RemoveAll(s => s == null);
+        SnowfortSoldiers.RemoveAll(s => s == null);
+        MarchingSoldiers.RemoveAll(s => s == null);
+        DraftedSoldiers.RemoveAll(s => s == null);
 
         foreach (Soldier s in AllSoldiers)
         {

@@ -551,7 +551,10 @@ public class GameManager : MonoBehaviour
 				Advertisement.Show();
 				PlayerPrefs.SetFloat ("TimeSinceLastAdvertisement", Time.time);
 				// The reload is delayed by 5 seconds so the ad can be shown before the scene is
-				// replaced. The stored time is updated only on the branch that shows an ad.
+				// replaced. The stored time is updated only on the branch that shows an ad. The
+				// game-over slow-down ends here, so those 5 seconds pass at full speed.
+				GameOver = false;
+				Time.timeScale = 1f;
 				Invoke ("LoadCurrentScene", 5f);
 			}else{
 				LoadCurrentScene();

@@ -143,11 +143,11 @@ public class Medic : MonoBehaviour
         if (transform.position.x < CurrentFaction.PlayableAreaTopLeft.x ||
             transform.position.x > CurrentFaction.PlayableAreaBottomRight.x ||
             transform.position.z > CurrentFaction.PlayableAreaTopLeft.z ||
-            transform.position.x < CurrentFaction.PlayableAreaBottomRight.y)
+            transform.position.z < CurrentFaction.PlayableAreaBottomRight.z)
         {
             //direction towards 0;0
-            heading = Vector3.Angle(transform.position, Vector3.zero) / 360;
-            targetRotation = new Vector3(0, (Vector3.Angle(transform.position, Vector3.zero) / 360), 0);
+            heading = Mathf.Repeat(Mathf.Atan2(-transform.position.x, -transform.position.z) * Mathf.Rad2Deg, 360);
+            targetRotation = new Vector3(0, heading, 0);
         }
     }
 
@@ -164,11 +164,11 @@ public class Medic : MonoBehaviour
         if (transform.position.x < CurrentFaction.PlayableAreaTopLeft.x ||
             transform.position.x > CurrentFaction.PlayableAreaBottomRight.x ||
             transform.position.z > CurrentFaction.PlayableAreaTopLeft.z ||
-            transform.position.x < CurrentFaction.PlayableAreaBottomRight.y)
+            transform.position.z < CurrentFaction.PlayableAreaBottomRight.z)
         {
             //direction towards 0;0
-            heading = Vector3.Angle(transform.position, Vector3.zero) / 360;
-            targetRotation = new Vector3(0, (Vector3.Angle(transform.position, Vector3.zero) / 360), 0);
+            heading = Mathf.Repeat(Mathf.Atan2(-transform.position.x, -transform.position.z) * Mathf.Rad2Deg, 360);
+            targetRotation = new Vector3(0, heading, 0);
         }
     }
 

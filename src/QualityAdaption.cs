@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Watches the frame time (unscaled, averaged over WindowFrames frames) and steps the quality level down
-/// while frames come slowly, and back up, no higher than it started, while they come fast.
+/// while frames come slowly, and back up, no higher than the level the first one found, while they come fast.
 /// </summary>
 public class QualityAdaption : MonoBehaviour
 {
@@ -10,13 +10,17 @@ public class QualityAdaption : MonoBehaviour
 	public float SlowFrameTime = 1f / 25f;
 	public float FastFrameTime = 1f / 50f;
 
-	private int StartLevel;
+	// The level the first QualityAdaption found, kept as the ceiling for the whole run.
+	private static int StartLevel = -1;
 	private float FrameTimeSum;
 	private int FrameCount;
 
 	void Start()
 	{
-		StartLevel = QualitySettings.GetQualityLevel();
+		if (StartLevel < 0)
+		{
+			StartLevel = QualitySettings.GetQualityLevel();
+		}
 	}
 
 	void Update()

@@ -31,7 +31,12 @@ public class BattleTests : Match
 		SignIn();
 		Start();
 		QuietEnemy();
-		RecruitInFront(2);
+		// A column of four: the leader's long body is past the fort when the tail loads into it and it turns solid.
+		foreach (int type in new[] { 0, 1, 2 })
+		{
+			RecruitInFront(type);
+			Run(1.5f);
+		}
 		float rate = Player.CalculateResourcePointRate();
 
 		Click("Button_AddSnowfort_Click");
@@ -59,7 +64,7 @@ public class BattleTests : Match
 
 		Run(12);
 		Assert.True(fort.BuilderLoaded);
-		Assert.Single(Player.MarchingSoldiers);
+		Assert.Equal(3, Player.MarchingSoldiers.Count);
 		Run(4);
 		Assert.True(fort.SnowfortBuilt);
 		Assert.Equal(6, Player.MaxSoldiers);

@@ -162,6 +162,26 @@ public class MatchTests : Match
 	}
 
 	[Fact]
+	public void MedicSentFromTheWestHalfStaysInTheFieldAndHealsAgain()
+	{
+		Start();
+		QuietEnemy();
+		Player.Leader.Idling = true;
+		Player.Leader.Health = 1;
+		Player.MedicReadyMeter = 100;
+		Click("Button_Medic_Click");
+		Medic medic = Player.Medics.Single();
+		Assert.True(medic.transform.position.x < 0);
+		for (int i = 0; i < 14; i++)
+		{
+			Run(1);
+			// The field is 300 x 200; a medic may overshoot an edge a little before it has turned back.
+			Assert.True(Mathf.Abs(medic.transform.position.x) < 190 && Mathf.Abs(medic.transform.position.z) < 140);
+		}
+		Assert.True(Player.Leader.Health > 1);
+	}
+
+	[Fact]
 	public void SprintAndOverdriveSpeedTheColumnForTheirTime()
 	{
 		Start();

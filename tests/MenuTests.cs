@@ -244,7 +244,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void QualityDropsWhileFramesAreSlowAndRisesWhenFast()
+	public void QualityDropsWhileFramesAreSlowAndRisesWhenFastInTheNextScene()
 	{
 		QualitySettings.SetQualityLevel(5);
 		Load("Menu");
@@ -260,7 +260,9 @@ public class MenuTests : Play
 		{
 			Engine.FrameRate = 60;
 		}
-		Run(10);
+		// The match's own QualityAdaption keeps the ceiling that the menu's found.
+		Load("1VSAI_OpenField");
+		Run(12);
 		Assert.Equal(5, QualitySettings.GetQualityLevel());
 	}
 }

@@ -92,6 +92,19 @@ public class RuleTests : Match
 	}
 
 	[Fact]
+	public void ADeadStandingSoldierLeavesTheListsAndNoLongerRaisesTheCap()
+	{
+		Start();
+		Input.PressKey(KeyCode.Space);
+		Engine.Frame();
+		Assert.Equal(6, Enemy.MaxSoldiers);
+		Enemy.SnowfortSoldiers.Single().Kill(false);
+		Run(5);
+		Assert.Empty(Enemy.SnowfortSoldiers);
+		Assert.Equal(5, Enemy.MaxSoldiers);
+	}
+
+	[Fact]
 	public void PromotionNeedsReadinessAndMoreThanFiftyPointsALevel()
 	{
 		Start();
@@ -158,20 +171,24 @@ public class RuleTests : Match
 	}
 
 	[Fact]
-	public void NewGameAfterTheGapShowsAnAdBeforeReloading()
+	public void NewGameAfterTheGapShowsAnAdAndReloadsFiveSecondsLater()
 	{
 		PlayerPrefs.SetFloat("TimeSinceLastAdvertisement", -200);
 		Start();
 		int ads = Advertisement.ShowCount;
 		Game.DisplayGameOver();
+		// The game-over slow-down is well under way when New Game is clicked.
+		Run(3);
 		UnityEngine.Random.InitState(3);
 		Assert.True(UnityEngine.Random.value < 0.5f);
 		UnityEngine.Random.InitState(3);
 		Game.btn_NewGame_Click();
 		Assert.Equal(ads + 1, Advertisement.ShowCount);
-		Run(1);
+		Run(4.9f);
 		Assert.Same(Game, Object.FindObjectOfType<GameManager>());
-		Assert.True(Game.IsInvoking("LoadCurrentScene"));
+		Run(0.2f);
+		Assert.True(Game == null);
+		Assert.NotNull(Object.FindObjectOfType<GameManager>());
 	}
 
 	[Fact]

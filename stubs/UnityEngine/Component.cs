@@ -51,7 +51,6 @@ namespace UnityEngine
         {
             Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, due = Time.time + time, repeat = repeatRate });
         }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.target == (object)this && i.method == methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
