@@ -363,11 +363,12 @@ public static class Scenes
 	}
 
 	// The snowman: its soldier (whose "build" clip starts with BuildAnimationStarted), the snowman and the placeholder.
+	// The snowman stands off its soldier, clear of the spot (-3, 0, -3) where the soldier releases a new one.
 	static GameObject Snowman(GameObject snowball)
 	{
 		GameObject root = Prefab("SnowmanWithSoldier");
 		root.tag = "snowman";
-		GameObject manGO = Go("Snowman", root);
+		GameObject manGO = Go("Snowman", root, 3, 0, 3);
 		Animator manAnim = Anim(manGO, Controller("Snowman", Clip("build", "build", false, 2, 2, "AnnounceIAmBuilt")));
 		manAnim.runtimeAnimatorController.animationClips[0].SpeedParameter = "buildmodifier";
 		float y = 0;
@@ -379,7 +380,7 @@ public static class Scenes
 		Go("Outline", manGO).AddComponent<cakeslice.Outline>();
 		MeshRenderer toque = Rend<MeshRenderer>(Go("SnowmanToque", manGO, 0, 11, 0));
 		Snowman man = manGO.AddComponent<Snowman>();
-		GameObject placeholder = Go("PlaceholderSnowman", root);
+		GameObject placeholder = Go("PlaceholderSnowman", root, 3, 0, 3);
 		Go("Spheres", placeholder).AddComponent<cakeslice.Outline>();
 
 		GameObject soldierGO = Go("SnowmanSoldier", root);
