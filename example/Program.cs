@@ -3,6 +3,7 @@
 //   wait SECONDS | send OBJECT METHOD [ARG] | key KEYCODE | click X Y | show OBJECT     (# comments, blank lines skipped)
 using System;
 using System.Globalization;
+using ProBuilder2.Common;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -70,7 +71,7 @@ public static class Program
 				Engine.Frame();
 				break;
 			case "show":
-				Show(w[1]);
+				Show(string.Join(" ", w, 1, w.Length - 1));
 				break;
 			default:
 				Console.WriteLine("error: unknown command " + w[0]);
@@ -78,7 +79,8 @@ public static class Program
 		}
 	}
 
-	// The object's state: active, texts on it and its children, and what a Canvas, Button, Faction or soldier adds.
+	// The object's state: active, position, texts on it and its children, and what a Canvas, Button (its icons' colours),
+	// AudioSource, Camera, QualityAdaption (the quality level), ProBuilder plane (its blue faces), Faction or soldier adds.
 	static void Show(string name)
 	{
 		GameObject go = FindAny(name);
@@ -87,7 +89,7 @@ public static class Program
 			Console.WriteLine(name + ": not found");
 			return;
 		}
-		string s = name + ": " + (go.activeInHierarchy ? "active" : "inactive");
+		string s = name + ": " + (go.activeInHierarchy ? "active" : "inactive") + " at " + go.transform.position;
 		foreach (TMP_Text t in go.GetComponentsInChildren<TMP_Text>())
 		{
 			s += t.text != "" ? " | " + t.text.Replace("\r\n", " ").Replace("\n", " ") : "";
@@ -103,6 +105,42 @@ public static class Program
 		if (go.GetComponent<Button>() != null)
 		{
 			s += go.GetComponent<Button>().interactable ? ", interactable" : ", greyed";
+			foreach (Transform icon in go.transform)
+			{
+				s += icon.name.StartsWith("Icon") ? ", " + icon.name + " " + icon.GetComponent<Image>().color : "";
+			}
+		}
+		if (go.GetComponent<AudioSource>() != null)
+		{
+			s += go.GetComponent<AudioSource>().mute ? ", muted" : ", sounding";
+		}
+		if (go.GetComponent<Camera>() != null)
+		{
+			s += ", field of view " + go.GetComponent<Camera>().fieldOfView;
+		}
+		if (go.GetComponent<QualityAdaption>() != null)
+		{
+			s += ", quality level " + QualitySettings.GetQualityLevel();
+		}
+		pb_Object plane = go.GetComponent<pb_Object>();
+		if (plane != null)
+		{
+			int blue = 0;
+			string where = "";
+			foreach (pb_Face face in plane.faces)
+			{
+				if (plane.colors[face.distinctIndices[0]] == Color.blue)
+				{
+					Vector3 centre = Vector3.zero;
+					foreach (int i in face.distinctIndices)
+					{
+						centre += plane.vertices[i] / face.distinctIndices.Length;
+					}
+					blue++;
+					where += " " + plane.transform.TransformPoint(centre);
+				}
+			}
+			s += ", " + blue + " of " + plane.faces.Length + " faces blue" + (blue > 0 ? ", at" + where : "");
 		}
 		Faction f = go.GetComponent<Faction>();
 		if (f != null)
@@ -112,7 +150,7 @@ public static class Program
 				+ ", score " + f.Score + (f.Leader != null ? ", leader at " + f.Leader.transform.position : ", no leader");
 			foreach (Soldier w in f.DraftedSoldiers)
 			{
-				s += ", waiting at " + w.transform.position;
+				s += ", waiting " + w.GetType().Name + " health " + w.Health + "/" + w.MaxHealth + " at " + w.transform.position;
 			}
 		}
 		TutorialGameManager tutorial = go.GetComponent<TutorialGameManager>();
@@ -125,7 +163,7 @@ public static class Program
 		{
 			s += ", " + soldier.GetType().Name + " health " + soldier.Health + "/" + soldier.MaxHealth + " load " + soldier.CurrentLoad + "/" + soldier.MaxLoad
 				+ " level " + soldier.CurrentLevel + " experience " + soldier.Experience + (soldier.ReadyToLevel ? " ready to level" : "")
-				+ " at " + soldier.transform.position;
+				+ (soldier.gameObject != go ? " at " + soldier.transform.position : "");
 		}
 		Console.WriteLine(s);
 	}
