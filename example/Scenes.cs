@@ -23,11 +23,17 @@ public static class Scenes
 			MainCamera();
 			Go("Wanderer").AddComponent<HighlightNearestFace>();
 		});
-		SceneManager.Register("Benchmark03", () =>
-		{
-			MainCamera();
-			Go("Benchmark03").AddComponent<TMPro.Examples.Benchmark03>().TheFont = new Font("Placeholder") { material = new Material() };
-		});
+		SceneManager.Register("Benchmark03", () => Benchmark03(0));
+		SceneManager.Register("Benchmark03_TextMesh", () => Benchmark03(1));
+	}
+
+	// The labels as TextMesh Pro (spawn type 0) or as TextMesh with a font (1).
+	static void Benchmark03(int spawnType)
+	{
+		MainCamera();
+		TMPro.Examples.Benchmark03 bench = Go("Benchmark03").AddComponent<TMPro.Examples.Benchmark03>();
+		bench.SpawnType = spawnType;
+		bench.TheFont = new Font("Placeholder") { material = new Material() };
 	}
 
 	// The camera looks straight down on the field (ground at y = 0) from 200 up: screen x runs along world x, screen y
