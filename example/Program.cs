@@ -1,6 +1,7 @@
 // Starts the game at a scene (Splash unless named; a second argument seeds Random so a run can be repeated) and plays
 // the commands read from standard input, one a line:
-//   wait SECONDS | send OBJECT METHOD [ARG] | key KEYCODE | click X Y | show OBJECT     (# comments, blank lines skipped)
+//   wait SECONDS | fps N | send OBJECT METHOD [ARG] | key KEYCODE | click X Y | show OBJECT     (# comments, blank lines
+//   skipped; show's OBJECT is the rest of the line)
 using System;
 using System.Globalization;
 using ProBuilder2.Common;
@@ -60,6 +61,9 @@ public static class Program
 				{
 					target.SendMessage(w[2]);
 				}
+				break;
+			case "fps":
+				Engine.FrameRate = Math.Max(1, int.Parse(w[1]));
 				break;
 			case "key":
 				Input.PressKey(Enum.Parse<KeyCode>(w[1], true));
