@@ -90,6 +90,7 @@ public static class Scenes
 	{
 		Snake snake = Go("Snake").AddComponent<Snake>();
 		snake.head = Go("Head", snake.gameObject).transform;
+		snake.head.gameObject.AddComponent<SnakeHead>();
 		for (int i = 1; i <= 4; i++)
 		{
 			snake.segments.Add(Go("Segment" + i, snake.gameObject, 0, 0, -2 * i).transform);
@@ -623,5 +624,25 @@ public static class Scenes
 		Txt("Description", b.gameObject);
 		b.gameObject.SetActive(false);
 		return b;
+	}
+}
+
+// The host's part of the Snake scene, as a game would play it: the head walks on by itself, and the arrow keys turn it
+// a quarter left or right.
+public class SnakeHead : MonoBehaviour
+{
+	public float Speed = 4;
+
+	void Update()
+	{
+		if (Input.GetKeyDown(KeyCode.LeftArrow))
+		{
+			transform.Rotate(Vector3.up, -90);
+		}
+		else if (Input.GetKeyDown(KeyCode.RightArrow))
+		{
+			transform.Rotate(Vector3.up, 90);
+		}
+		transform.position += transform.forward * Speed * Time.deltaTime;
 	}
 }
