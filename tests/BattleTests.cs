@@ -91,7 +91,7 @@ public class BattleTests : Match
 		// Built from a defender, not a builder, it takes its time.
 		Run(20);
 		Assert.True(man.SnowmanBuilt);
-		Assert.Contains(Player.AllSoldiers, s => s is Defender);
+		Assert.Contains(Player.AllSoldiers, s => s is Defender && s.Health == s.MaxHealth);
 	}
 
 	[Fact]
