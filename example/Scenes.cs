@@ -23,11 +23,17 @@ public static class Scenes
 			MainCamera();
 			Go("Wanderer").AddComponent<HighlightNearestFace>();
 		});
-		SceneManager.Register("Benchmark03", () =>
-		{
-			MainCamera();
-			Go("Benchmark03").AddComponent<TMPro.Examples.Benchmark03>().TheFont = new Font("Placeholder") { material = new Material() };
-		});
+		SceneManager.Register("Benchmark03", () => Benchmark03(0));
+		SceneManager.Register("Benchmark03_TextMesh", () => Benchmark03(1));
+	}
+
+	// The labels as TextMesh Pro (spawn type 0) or as TextMesh with a font (1).
+	static void Benchmark03(int spawnType)
+	{
+		MainCamera();
+		TMPro.Examples.Benchmark03 bench = Go("Benchmark03").AddComponent<TMPro.Examples.Benchmark03>();
+		bench.SpawnType = spawnType;
+		bench.TheFont = new Font("Placeholder") { material = new Material() };
 	}
 
 	// The camera looks straight down on the field (ground at y = 0) from 200 up: screen x runs along world x, screen y
@@ -84,6 +90,7 @@ public static class Scenes
 	{
 		Snake snake = Go("Snake").AddComponent<Snake>();
 		snake.head = Go("Head", snake.gameObject).transform;
+		snake.head.gameObject.AddComponent<SnakeHead>();
 		for (int i = 1; i <= 4; i++)
 		{
 			snake.segments.Add(Go("Segment" + i, snake.gameObject, 0, 0, -2 * i).transform);
@@ -363,11 +370,12 @@ public static class Scenes
 	}
 
 	// The snowman: its soldier (whose "build" clip starts with BuildAnimationStarted), the snowman and the placeholder.
+	// The snowman stands off its soldier, clear of the spot (-3, 0, -3) where the soldier releases a new one.
 	static GameObject Snowman(GameObject snowball)
 	{
 		GameObject root = Prefab("SnowmanWithSoldier");
 		root.tag = "snowman";
-		GameObject manGO = Go("Snowman", root);
+		GameObject manGO = Go("Snowman", root, 3, 0, 3);
 		Animator manAnim = Anim(manGO, Controller("Snowman", Clip("build", "build", false, 2, 2, "AnnounceIAmBuilt")));
 		manAnim.runtimeAnimatorController.animationClips[0].SpeedParameter = "buildmodifier";
 		float y = 0;
@@ -379,7 +387,7 @@ public static class Scenes
 		Go("Outline", manGO).AddComponent<cakeslice.Outline>();
 		MeshRenderer toque = Rend<MeshRenderer>(Go("SnowmanToque", manGO, 0, 11, 0));
 		Snowman man = manGO.AddComponent<Snowman>();
-		GameObject placeholder = Go("PlaceholderSnowman", root);
+		GameObject placeholder = Go("PlaceholderSnowman", root, 3, 0, 3);
 		Go("Spheres", placeholder).AddComponent<cakeslice.Outline>();
 
 		GameObject soldierGO = Go("SnowmanSoldier", root);
@@ -616,5 +624,25 @@ public static class Scenes
 		Txt("Description", b.gameObject);
 		b.gameObject.SetActive(false);
 		return b;
+	}
+}
+
+// The host's part of the Snake scene, as a game would play it: the head walks on by itself, and the arrow keys turn it
+// a quarter left or right.
+public class SnakeHead : MonoBehaviour
+{
+	public float Speed = 4;
+
+	void Update()
+	{
+		if (Input.GetKeyDown(KeyCode.LeftArrow))
+		{
+			transform.Rotate(Vector3.up, -90);
+		}
+		else if (Input.GetKeyDown(KeyCode.RightArrow))
+		{
+			transform.Rotate(Vector3.up, 90);
+		}
+		transform.position += transform.forward * Speed * Time.deltaTime;
 	}
 }
