@@ -652,7 +652,8 @@ public class Faction : MonoBehaviour
                                     {
                                         if ((index.transform.position - EnemyFaction.MarchingSoldiers[EnemyFaction.MarchingSoldiers.Count - 1].transform.position).magnitude < MarchingSpacing * 1.0f)
                                         {
-                                            EnemyFaction.Score += 25;
+                                            // UpdateScore adds the 25th point.
+                                            EnemyFaction.Score += 24;
                                             EnemyFaction.UpdateScore();
                                             // The fort is removed from the list before break;
                                             // iterating further after the removal would throw.
@@ -741,7 +742,8 @@ public class Faction : MonoBehaviour
                                 {
                                     if ((index.transform.position - EnemyFaction.MarchingSoldiers[EnemyFaction.MarchingSoldiers.Count - 1].transform.position).magnitude < MarchingSpacing * 1.0f)
                                     {
-                                        EnemyFaction.Score += 25;
+                                        // UpdateScore adds the 25th point.
+                                        EnemyFaction.Score += 24;
                                         EnemyFaction.UpdateScore();
                                         SnowmanSoldiers.Remove(index);
                                         index.DestroyYourself();
@@ -969,12 +971,11 @@ public class Faction : MonoBehaviour
                 MarchingOrderFramesInARow = 0;
             }
         }
-        // Every 60 frames. Leader is dereferenced here without a null check, even though the code
-        // above allows Leader to be null.
+        // Every 60 frames. A medic is sent only while there is a leader to heal.
         if (Time.frameCount % 60 == 0)
         {
             AIUpdate_HandlePromotions();
-            if (MedicReadyMeter >= 100 && Leader.Health < Leader.MaxHealth)
+            if (MedicReadyMeter >= 100 && Leader != null && Leader.Health < Leader.MaxHealth)
             {
                 SpawnMedic();
             }
@@ -1073,8 +1074,8 @@ public class Faction : MonoBehaviour
 
     public void AIUpdate_HandleMarchingTargetLocation()
     {
-        //Set the marching target location
-        if (Time.time % 3.0f == 0)
+        //Set the marching target location, once every 3 seconds: on the frame that passes a multiple of 3
+        if (Time.time % 3.0f < (Time.time - Time.deltaTime) % 3.0f)
         {
             if (!CheckSnowfortValidPosition(AITarget.transform.position))
             {
@@ -1285,7 +1286,7 @@ public class Faction : MonoBehaviour
         }
         else
         {
-            Destroy(tempStanding.gameObject);
+            Destroy(tempStanding.transform.parent.gameObject);
         }
     }
 
@@ -1718,7 +1719,7 @@ public class Faction : MonoBehaviour
 
     /// <summary>
     /// Medics spawn within 60 of the leader and may sit near soldiers. The prefab is created before
-    /// the search, and it is not destroyed when no spot is found.
+    /// the search, and it is destroyed again when no spot is found.
     /// </summary>
     public Medic SpawnMedic()
     {
@@ -1751,6 +1752,7 @@ public class Faction : MonoBehaviour
             Medics.Add(medicGO.GetComponent<Medic>());
             return medicGO.GetComponent<Medic>();
         }
+        Destroy(medicGO);
         return null;
     }
 

@@ -408,7 +408,7 @@ public class GameManager : MonoBehaviour
 		}
 		if (CurrentSoldier.CurrentLevel == 2){
 			Button_Upgrade_IncreaseLoad.gameObject.SetActive (true);		
-			Button_Upgrade_IncreaseLoad.transform.Find ("Description").GetComponent<TextMeshProUGUI> ().text = "Increase Maximum Range\r\nCost: 150 R Points";
+			Button_Upgrade_IncreaseLoad.transform.Find ("Description").GetComponent<TextMeshProUGUI> ().text = "Increase Ammo Capacity\r\nCost: 150 R Points";
 
 			Button_Upgrade_IncreaseHealth.gameObject.SetActive (true);
 			Button_Upgrade_IncreaseHealth.transform.Find ("Description").GetComponent<TextMeshProUGUI> ().text = "Increase Maximum Health\r\nCost: 150 R Points";
@@ -422,10 +422,10 @@ public class GameManager : MonoBehaviour
 
 		if (CurrentSoldier != null) {
 			
-			// The gate compares level × 50 against the faction's current points, using a strict
-			// less-than. For example, a level 1 soldier needs more than 50 points. The buttons are
-			// hidden afterwards whether or not the promotion happened.
-			if (CurrentSoldier.CurrentLevel * 50 < CurrentSoldier.CurrentFaction.ResourcePoints) {
+			// The gate compares the shown cost, (level + 1) × 50, against the faction's current
+			// points, using a strict less-than. For example, a level 1 soldier needs more than 100
+			// points. The buttons are hidden afterwards whether or not the promotion happened.
+			if ((CurrentSoldier.CurrentLevel + 1) * 50 < CurrentSoldier.CurrentFaction.ResourcePoints) {
 				CurrentSoldier.Promote (upgradeType);
 			}
 		

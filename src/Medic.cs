@@ -115,7 +115,11 @@ public class Medic : MonoBehaviour
         evt.intParameter = parameter;
         evt.time = time;
         AnimationClip clip = anim.runtimeAnimatorController.animationClips[Clip];
-        clip.AddEvent(evt);
+        // Every medic shares the clip, so an event the first one added is not added again.
+        if (!System.Array.Exists(clip.events, e => e.functionName == functionName && e.time == time))
+        {
+            clip.AddEvent(evt);
+        }
     }
 
     private float heading;

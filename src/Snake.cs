@@ -20,8 +20,8 @@ public class Snake : MonoBehaviour {
 		if (head != null)
 		{
 			// Rebuilds the trail from the head followed by each segment, so crumb i+1 starts at
-			// segment i's position.
-			if (breadcrumbs.Count < 3)
+			// segment i's position; again whenever a segment is added, as each needs its crumb.
+			if (breadcrumbs.Count < segments.Count + 1)
 			{
 				breadcrumbs = new List<Vector3>();
 				breadcrumbs.Add(head.position);
@@ -40,8 +40,11 @@ public class Snake : MonoBehaviour {
 			float distToNext = (head.position - breadcrumbs[0]).magnitude;
 			if (distToNext >= segmentSpacing)
 			{
+				// The new crumb lies one spacing on from the last, toward the head, so the head
+				// stays the leftover ahead of it.
+				Vector3 crumb = breadcrumbs[0] + (head.position - breadcrumbs[0]).normalized * segmentSpacing;
 				breadcrumbs.RemoveAt(breadcrumbs.Count-1);
-				breadcrumbs.Insert(0, head.position);
+				breadcrumbs.Insert(0, crumb);
 				// Keeps the leftover past one spacing; with spacing 1 and a move of 2.3 this
 				// leaves 0.3. Only one crumb is inserted per frame.
 				distToNext = distToNext % segmentSpacing;

@@ -34,10 +34,10 @@ public class Snowball : MonoBehaviour
         }
 
         /// Avoids the snowball spawning into the collider and jumping up too fast.
-        if (Collider.enabled == false)
+        if (Collider.enabled == false && !Puffed)
         {
             // Colliders stay off for the first five frames so the ball does not start inside the
-            // thrower and get shoved upward.
+            // thrower and get shoved upward; a puffed ball keeps them off.
             if (Time.frameCount - LaunchFrame > 5)
             {
                 Collider.enabled = true;

@@ -342,7 +342,7 @@ public class SnowmanSoldier : Soldier {
 		Destroy(PlaceholderSnowmanGO);
 
 		SnowmanAnimator.SetBool("destroy", true);
-		SnowmanAnimator.SetBool("Build", false);
+		SnowmanAnimator.SetBool("build", false);
 
 		Animator.SetInteger("dieing", (UnityEngine.Random.value > 0.5 ? 1 : 2));
 		Animator.SetBool("build", false);
@@ -397,7 +397,7 @@ public class SnowmanSoldier : Soldier {
 
 		MoveToLayer("SpiritWorld");
 
-		SnowmanAnimator.SetBool("Build", false);
+		SnowmanAnimator.SetBool("build", false);
 		SnowmanAnimator.SetBool("destroy", true);
 
 		DestroyYourself();

@@ -39,7 +39,7 @@ public class TutorialGameManager : GameManager
 		{
 			// A living player leader reports the first achievement. The sent flag keeps it to one
 			// report per match.
-			if (Faction1.Leader.Health > 0 && !sent)
+			if (Faction1.Leader != null && Faction1.Leader.Health > 0 && !sent)
 			{
 				Social.ReportProgress("ACHIEVEMENT_ID_1", 100, Reported);
 				sent = true;

@@ -20,6 +20,19 @@ public class ComponentTests : Play
 		Assert.True(snake.segments[0].position.z > start.z + 5);
 		Assert.True(snake.segments[0].position.z < snake.head.position.z);
 		Assert.True(snake.segments[1].position.z < snake.segments[0].position.z);
+
+		// A segment added later gets its crumb and follows as well.
+		Transform added = new GameObject("Segment5").transform;
+		added.position = snake.segments[3].position - new Vector3(0, 0, 2);
+		snake.segments.Add(added);
+		Vector3 addedStart = added.position;
+		for (int i = 0; i < 60; i++)
+		{
+			snake.head.position += new Vector3(0, 0, 0.1f);
+			Engine.Frame();
+		}
+		Assert.True(added.position.z > addedStart.z + 2);
+		Assert.True(added.position.z < snake.segments[3].position.z);
 	}
 
 	[Fact]

@@ -73,6 +73,18 @@ public class LeaderTests : Match
 	}
 
 	[Fact]
+	public void AiMovesItsTargetOffAnInvalidSpotEveryThreeSeconds()
+	{
+		Start();
+		GameObject target = GameObject.Find("AITarget");
+		target.transform.position = new Vector3(1000, 1, 1000);
+		// Frame times that never add up to exactly three seconds, as on a device.
+		Time.timeScale = 0.7f;
+		Run(4.5f);
+		Assert.True(Enemy.CheckSnowfortValidPosition(target.transform.position));
+	}
+
+	[Fact]
 	public void AiSteersRoundAnObstacleRecruitsDraftsBuildsAndHolds()
 	{
 		Start("1VSAI_Playground");

@@ -162,6 +162,29 @@ public class MatchTests : Match
 	}
 
 	[Fact]
+	public void MedicsShareFourFootstepsAndOneWithNoSpotIsNotLeftBehind()
+	{
+		Start();
+		QuietEnemy();
+		for (int i = 0; i < 2; i++)
+		{
+			Player.MedicReadyMeter = 100;
+			Click("Button_Medic_Click");
+		}
+		Run(0.1f);
+		Assert.Equal(2, Player.Medics.Count);
+		Assert.Equal(4, Player.Medics[0].GetComponent<Animator>().runtimeAnimatorController.animationClips[2].events.Length);
+
+		// With no free spot in the field the medic made for the search goes again, and the meter stays full.
+		Player.PlayableAreaBottomRight = Player.PlayableAreaTopLeft;
+		Player.MedicReadyMeter = 100;
+		Click("Button_Medic_Click");
+		Run(0.1f);
+		Assert.Equal(2, Object.FindObjectsOfType<Medic>().Length);
+		Assert.Equal(100, Player.MedicReadyMeter, 0);
+	}
+
+	[Fact]
 	public void MedicSentFromTheWestHalfStaysInTheFieldAndHealsAgain()
 	{
 		Start();

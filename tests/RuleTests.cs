@@ -114,13 +114,19 @@ public class RuleTests : Match
 		Assert.False(leader.ReadyToLevel);
 		leader.Experience = 50;
 		Assert.True(leader.ReadyToLevel);
+		// The gate asks for more points than the shown cost, 50 at level 0.
+		Game.DisplayLevelUpInterface(leader);
+		Player.ResourcePoints = 50;
+		Game.UpgradeSoldier(1);
+		Assert.Equal(0, leader.CurrentLevel);
+		Player.ResourcePoints = 51;
 		Game.DisplayLevelUpInterface(leader);
 		Game.UpgradeSoldier(1);
 		Assert.Equal(1, leader.CurrentLevel);
 		Assert.Equal(7, leader.MaxHealth);
 		Assert.Equal(7, leader.Health);
 
-		// The next rank asks for more experience, and the gate compares level x 50 with the points.
+		// The next rank asks for more experience, and the gate compares (level + 1) x 50 with the points.
 		leader.Experience = 99;
 		Assert.False(leader.ReadyToLevel);
 		leader.Experience = 100;
@@ -128,15 +134,16 @@ public class RuleTests : Match
 		Game.DisplayLevelUpInterface(leader);
 		Assert.False(Game.Button_Upgrade_IncreaseLoad.gameObject.activeSelf);
 		Assert.True(Game.Button_Upgrade_IncreaseRange.gameObject.activeSelf);
-		Player.ResourcePoints = 50;
+		Player.ResourcePoints = 100;
 		Game.UpgradeSoldier(2);
 		Assert.Equal(1, leader.CurrentLevel);
-		Player.ResourcePoints = 51;
+		Player.ResourcePoints = 101;
+		Game.DisplayLevelUpInterface(leader);
 		float range = leader.Range;
 		Game.UpgradeSoldier(2);
 		Assert.Equal(2, leader.CurrentLevel);
 		Assert.True(leader.Range > range);
-		Assert.Equal(1, Player.ResourcePoints, 2);
+		Assert.Equal(51, Player.ResourcePoints, 2);
 	}
 
 	[Fact]
