@@ -187,7 +187,7 @@ public class Faction : MonoBehaviour
         return returnValue;
     }
 
-    public Vector3 HomeLocation = new Vector3(0, 0, 0);
+    public Vector3 HomeLocation = Vector3.zero;
     public float MarchingSpacing = 5.0f;
     public float ResourcePoints;
     public float ResourcePointRate = 1.0f;
@@ -357,7 +357,6 @@ public class Faction : MonoBehaviour
                 // The z range runs from BottomRight to TopLeft because in the playable area
                 // TopLeft.z is greater than BottomRight.z (see CheckSnowfortValidPosition).
                 Vector3 candidatePosition = new Vector3(Random.Range(PlayableAreaTopLeft.x, PlayableAreaBottomRight.x), 1, Random.Range(PlayableAreaBottomRight.z, PlayableAreaTopLeft.z));
-                SnowfortSoldier[] snowForts = FindObjectsOfType<SnowfortSoldier>();
                 while(tryCount < 1000 && !found)
                 {
                     if(!CheckSnowfortValidPosition(candidatePosition))
@@ -541,20 +540,20 @@ public class Faction : MonoBehaviour
                     HoldPositionMeter = HoldPositionMeterStart - (Time.time - HoldPositionStartTime) * 20.0f;
                 }
 
-                foreach (Soldier index in MarchingSoldiers)
+                foreach (Soldier soldier in MarchingSoldiers)
                 {
-                    index.Walking = false;
-                    index.Moving = false;
-                    index.Kneeling = true;
-                    index.Loading = true;
+                    soldier.Walking = false;
+                    soldier.Moving = false;
+                    soldier.Kneeling = true;
+                    soldier.Loading = true;
                 }
             }
             else
             {
-                foreach (Soldier index in MarchingSoldiers)
+                foreach (Soldier soldier in MarchingSoldiers)
                 {
-                    index.Kneeling = false;
-                    index.Loading = false;
+                    soldier.Kneeling = false;
+                    soldier.Loading = false;
                 }
                 // The meter refills at 20/s, so it takes 5 s to go from empty to full.
                 if (HoldPositionMeter < 100)
@@ -598,15 +597,15 @@ public class Faction : MonoBehaviour
                     // A drafted soldier joins when it comes within half the spacing of the chain's
                     // tail. break keeps the modified list from being enumerated any further, so at
                     // most one joins per pass.
-                    foreach (Soldier index in DraftedSoldiers)
+                    foreach (Soldier soldier in DraftedSoldiers)
                     {
                         if (MarchingSoldiers[MarchingSoldiers.Count - 1] != null)
                         {
-                            if ((index.transform.position - MarchingSoldiers[MarchingSoldiers.Count - 1].transform.position).magnitude < MarchingSpacing * 0.5f)
+                            if ((soldier.transform.position - MarchingSoldiers[MarchingSoldiers.Count - 1].transform.position).magnitude < MarchingSpacing * 0.5f)
                             {
-                                index.DraftIntoChain(MarchingSoldiers[MarchingSoldiers.Count - 1]);
-                                DraftedSoldiers.Remove(index);
-                                AddSoldierToChain(index);
+                                soldier.DraftIntoChain(MarchingSoldiers[MarchingSoldiers.Count - 1]);
+                                DraftedSoldiers.Remove(soldier);
+                                AddSoldierToChain(soldier);
                                 if (Player)
                                 {
                                     GameObject.Find("AdvanceTrumpetCall").GetComponent<AudioSource>().Play();
@@ -617,23 +616,23 @@ public class Faction : MonoBehaviour
                     }
                     // The tail soldier is put into a nearby fort and then destroyed. Count > 1
                     // keeps a lone leader from being used up this way.
-                    foreach (SnowfortSoldier index in SnowfortSoldiers)
+                    foreach (SnowfortSoldier soldier in SnowfortSoldiers)
                     {
-                        if (index != null && MarchingSoldiers.Count > 1 && index != null && MarchingSoldiers[MarchingSoldiers.Count - 1] != null)
+                        if (soldier != null && MarchingSoldiers.Count > 1 && soldier != null && MarchingSoldiers[MarchingSoldiers.Count - 1] != null)
                         {
-                            if ((index.transform.position - MarchingSoldiers[MarchingSoldiers.Count - 1].transform.position).magnitude < MarchingSpacing * 0.33f)
+                            if ((soldier.transform.position - MarchingSoldiers[MarchingSoldiers.Count - 1].transform.position).magnitude < MarchingSpacing * 0.33f)
                             {
-                                index.BuilderLoaded = true;
+                                soldier.BuilderLoaded = true;
                                 if(MarchingSoldiers[MarchingSoldiers.Count - 1].gameObject.name.IndexOf("Builder") > -1)
                                 {
-                                    index.SourceSoldierWasABuilder = true;
+                                    soldier.SourceSoldierWasABuilder = true;
                                 }
-                                index.MaxHealth = MarchingSoldiers[MarchingSoldiers.Count - 1].MaxHealth;
-                                index.Health = MarchingSoldiers[MarchingSoldiers.Count - 1].Health;
-                                index.CurrentLevel = MarchingSoldiers[MarchingSoldiers.Count - 1].CurrentLevel;
+                                soldier.MaxHealth = MarchingSoldiers[MarchingSoldiers.Count - 1].MaxHealth;
+                                soldier.Health = MarchingSoldiers[MarchingSoldiers.Count - 1].Health;
+                                soldier.CurrentLevel = MarchingSoldiers[MarchingSoldiers.Count - 1].CurrentLevel;
 
-                                index.MaxLoad = MarchingSoldiers[MarchingSoldiers.Count - 1].MaxLoad;
-                                index.CurrentLoad = MarchingSoldiers[MarchingSoldiers.Count - 1].CurrentLoad;
+                                soldier.MaxLoad = MarchingSoldiers[MarchingSoldiers.Count - 1].MaxLoad;
+                                soldier.CurrentLoad = MarchingSoldiers[MarchingSoldiers.Count - 1].CurrentLoad;
                                 Soldier temp = MarchingSoldiers[MarchingSoldiers.Count - 1];
                                 MarchingSoldiers.RemoveAt(MarchingSoldiers.Count - 1);
                                 Destroy(temp.gameObject);
@@ -642,23 +641,23 @@ public class Faction : MonoBehaviour
                         }
                         // An enemy tail that reaches one of this faction's unloaded forts destroys
                         // it and gives the enemy 25 points.
-                        if(index != null)
+                        if(soldier != null)
                         {
                             if (EnemyFaction.MarchingSoldiers.Count > 0)
                             {
                                 if(EnemyFaction.MarchingSoldiers[EnemyFaction.MarchingSoldiers.Count - 1] != null)
                                 {
-                                    if (!index.BuilderLoaded)
+                                    if (!soldier.BuilderLoaded)
                                     {
-                                        if ((index.transform.position - EnemyFaction.MarchingSoldiers[EnemyFaction.MarchingSoldiers.Count - 1].transform.position).magnitude < MarchingSpacing * 1.0f)
+                                        if ((soldier.transform.position - EnemyFaction.MarchingSoldiers[EnemyFaction.MarchingSoldiers.Count - 1].transform.position).magnitude < MarchingSpacing)
                                         {
                                             // UpdateScore adds the 25th point.
                                             EnemyFaction.Score += 24;
                                             EnemyFaction.UpdateScore();
                                             // The fort is removed from the list before break;
                                             // iterating further after the removal would throw.
-                                            SnowfortSoldiers.Remove(index);
-                                            index.DestroyYourself();
+                                            SnowfortSoldiers.Remove(soldier);
+                                            soldier.DestroyYourself();
                                             break;
                                         }
                                     }
@@ -669,42 +668,42 @@ public class Faction : MonoBehaviour
 
                     // Works like the fort loop but with a wider reach (0.75 of the spacing), and
                     // it also copies appearance and scale.
-                    foreach (SnowmanSoldier index in SnowmanSoldiers)
+                    foreach (SnowmanSoldier soldier in SnowmanSoldiers)
                     {
                         // The tail element is indexed before the Count > 1 test, so this code
-                        // relies on MarchingSoldiers being non-empty, which the check at 512
-                        // ensures.
-                        if (index != null && MarchingSoldiers[MarchingSoldiers.Count - 1] != null && !index.BuilderLoaded && MarchingSoldiers.Count > 1 && index != null && MarchingSoldiers[MarchingSoldiers.Count - 1] != null)
+                        // relies on MarchingSoldiers being non-empty, which the Count > 0 check
+                        // above ensures.
+                        if (soldier != null && MarchingSoldiers[MarchingSoldiers.Count - 1] != null && !soldier.BuilderLoaded && MarchingSoldiers.Count > 1 && soldier != null && MarchingSoldiers[MarchingSoldiers.Count - 1] != null)
                         {
-                            if ((index.transform.position - MarchingSoldiers[MarchingSoldiers.Count - 1].transform.position).magnitude < MarchingSpacing * 0.75f)
+                            if ((soldier.transform.position - MarchingSoldiers[MarchingSoldiers.Count - 1].transform.position).magnitude < MarchingSpacing * 0.75f)
                             {
-                                index.BuilderLoaded = true;
+                                soldier.BuilderLoaded = true;
                                 if (MarchingSoldiers[MarchingSoldiers.Count - 1].gameObject.name.IndexOf("Builder") > -1)
                                 {
-                                    index.SourceSoldierWasABuilder = true;
-                                    index.ShovelGO.SetActive(true);
+                                    soldier.SourceSoldierWasABuilder = true;
+                                    soldier.ShovelGO.SetActive(true);
                                 }
                                 // If the source wore a toque, the snowman switches to body mesh 1
                                 // and shows its own toque.
                                 if(MarchingSoldiers[MarchingSoldiers.Count - 1].Toque.gameObject.activeInHierarchy)
                                 {
-                                    index.Body.GetComponent<SkinnedMeshRenderer>().sharedMesh = index.BodyTypes[1];
-                                    index.Toque.gameObject.active = true;
+                                    soldier.Body.GetComponent<SkinnedMeshRenderer>().sharedMesh = soldier.BodyTypes[1];
+                                    soldier.Toque.gameObject.active = true;
                                 }
-                                index.MaxHealth = MarchingSoldiers[MarchingSoldiers.Count - 1].MaxHealth;
-                                index.Health = MarchingSoldiers[MarchingSoldiers.Count - 1].Health;
-                                index.CurrentLevel = MarchingSoldiers[MarchingSoldiers.Count - 1].CurrentLevel;
+                                soldier.MaxHealth = MarchingSoldiers[MarchingSoldiers.Count - 1].MaxHealth;
+                                soldier.Health = MarchingSoldiers[MarchingSoldiers.Count - 1].Health;
+                                soldier.CurrentLevel = MarchingSoldiers[MarchingSoldiers.Count - 1].CurrentLevel;
 
-                                index.MaxLoad = MarchingSoldiers[MarchingSoldiers.Count - 1].MaxLoad;
-                                index.CurrentLoad = MarchingSoldiers[MarchingSoldiers.Count - 1].CurrentLoad;
-                                index.transform.localScale = MarchingSoldiers[MarchingSoldiers.Count - 1].transform.localScale;
+                                soldier.MaxLoad = MarchingSoldiers[MarchingSoldiers.Count - 1].MaxLoad;
+                                soldier.CurrentLoad = MarchingSoldiers[MarchingSoldiers.Count - 1].CurrentLoad;
+                                soldier.transform.localScale = MarchingSoldiers[MarchingSoldiers.Count - 1].transform.localScale;
                                 Soldier temp = MarchingSoldiers[MarchingSoldiers.Count - 1];
                                 // Only a builder source leaves the shovel meshes visible; hurler
                                 // and defender sources hide them.
                                 if(temp is Hurler)
                                 {
-                                    index.SourceSoldierType = 0;
-                                    SkinnedMeshRenderer[] smrs = index.ShovelGO.GetComponentsInChildren<SkinnedMeshRenderer>();
+                                    soldier.SourceSoldierType = 0;
+                                    SkinnedMeshRenderer[] smrs = soldier.ShovelGO.GetComponentsInChildren<SkinnedMeshRenderer>();
                                     foreach(SkinnedMeshRenderer smr in smrs)
                                     {
                                         smr.enabled = false;
@@ -713,8 +712,8 @@ public class Faction : MonoBehaviour
                                 }
                                 else if(temp is Defender)
                                 {
-                                    index.SourceSoldierType = 1;
-                                    SkinnedMeshRenderer[] smrs = index.ShovelGO.GetComponentsInChildren<SkinnedMeshRenderer>();
+                                    soldier.SourceSoldierType = 1;
+                                    SkinnedMeshRenderer[] smrs = soldier.ShovelGO.GetComponentsInChildren<SkinnedMeshRenderer>();
                                     foreach (SkinnedMeshRenderer smr in smrs)
                                     {
                                         smr.enabled = false;
@@ -722,8 +721,8 @@ public class Faction : MonoBehaviour
                                 }
                                 else if(temp is Builder)
                                 {
-                                    index.SourceSoldierType = 2;
-                                    SkinnedMeshRenderer[] smrs = index.ShovelGO.GetComponentsInChildren<SkinnedMeshRenderer>();
+                                    soldier.SourceSoldierType = 2;
+                                    SkinnedMeshRenderer[] smrs = soldier.ShovelGO.GetComponentsInChildren<SkinnedMeshRenderer>();
                                     foreach (SkinnedMeshRenderer smr in smrs)
                                     {
                                         smr.enabled = true;
@@ -734,19 +733,19 @@ public class Faction : MonoBehaviour
                                 break;
                             }
                         }
-                        if (index != null && !index.BuilderLoaded)
+                        if (soldier != null && !soldier.BuilderLoaded)
                         {
                             if (EnemyFaction.MarchingSoldiers.Count > 0)
                             {
                                 if(EnemyFaction.MarchingSoldiers[EnemyFaction.MarchingSoldiers.Count - 1] != null)
                                 {
-                                    if ((index.transform.position - EnemyFaction.MarchingSoldiers[EnemyFaction.MarchingSoldiers.Count - 1].transform.position).magnitude < MarchingSpacing * 1.0f)
+                                    if ((soldier.transform.position - EnemyFaction.MarchingSoldiers[EnemyFaction.MarchingSoldiers.Count - 1].transform.position).magnitude < MarchingSpacing)
                                     {
                                         // UpdateScore adds the 25th point.
                                         EnemyFaction.Score += 24;
                                         EnemyFaction.UpdateScore();
-                                        SnowmanSoldiers.Remove(index);
-                                        index.DestroyYourself();
+                                        SnowmanSoldiers.Remove(soldier);
+                                        soldier.DestroyYourself();
                                         break;
                                     }
                                 }
@@ -857,7 +856,7 @@ public class Faction : MonoBehaviour
                         }
                         else if (Leader.LeftFeeler.BlockFrameCount == 0 && Leader.RightFeeler.BlockFrameCount == 0)
                         {
-                            bool furthestSnowfortTurn = false;
+                            bool cornerTurn = false;
                             // Beyond 10 units from the centre on both axes, the turn is picked
                             // from the current heading so the column turns back inward, away from
                             // the corner.
@@ -869,13 +868,13 @@ public class Faction : MonoBehaviour
                                     {
                                         SetMarchingOrder(90);
                                         LastAIRightTurn = Time.time;
-                                        furthestSnowfortTurn = true;
+                                        cornerTurn = true;
                                     }
                                     else
                                     {
                                         SetMarchingOrder(-90);
                                         LastAILeftTurn = Time.time;
-                                        furthestSnowfortTurn = true;
+                                        cornerTurn = true;
                                     }
                                 }
                                 else if (Leader.transform.position.x > 10)
@@ -884,13 +883,13 @@ public class Faction : MonoBehaviour
                                     {
                                         SetMarchingOrder(-90);
                                         LastAILeftTurn = Time.time;
-                                        furthestSnowfortTurn = true;
+                                        cornerTurn = true;
                                     }
                                     else
                                     {
                                         SetMarchingOrder(90);
                                         LastAIRightTurn = Time.time;
-                                        furthestSnowfortTurn = true;
+                                        cornerTurn = true;
                                     }
                                 }
                             }
@@ -902,13 +901,13 @@ public class Faction : MonoBehaviour
                                     {
                                         SetMarchingOrder(90);
                                         LastAIRightTurn = Time.time;
-                                        furthestSnowfortTurn = true;
+                                        cornerTurn = true;
                                     }
                                     else
                                     {
                                         SetMarchingOrder(-90);
                                         LastAILeftTurn = Time.time;
-                                        furthestSnowfortTurn = true;
+                                        cornerTurn = true;
                                     }
                                 }
                                 else if (Leader.transform.position.x > 10)
@@ -917,17 +916,17 @@ public class Faction : MonoBehaviour
                                     {
                                         SetMarchingOrder(-90);
                                         LastAILeftTurn = Time.time;
-                                        furthestSnowfortTurn = true;
+                                        cornerTurn = true;
                                     }
                                     else
                                     {
                                         SetMarchingOrder(90);
                                         LastAIRightTurn = Time.time;
-                                        furthestSnowfortTurn = true;
+                                        cornerTurn = true;
                                     }
                                 }
                             }
-                            if (!furthestSnowfortTurn)
+                            if (!cornerTurn)
                             {
                                 if (Random.value < 0.5f && Time.time - LastAILeftTurn > 1.25f)
                                 {
@@ -951,9 +950,9 @@ public class Faction : MonoBehaviour
             else
             {
                 AIUpdate_HandleHoldPosition();
-                bool tiltSideways = AIUpdate_HandleTargetMarchingOrders();
+                bool steeringToTarget = AIUpdate_HandleTargetMarchingOrders();
 
-                if (!tiltSideways && Time.time - LastAITurn > 3.0f && Random.Range(0, 100) >= 95 && !Leader.Loading)
+                if (!steeringToTarget && Time.time - LastAITurn > 3.0f && Random.Range(0, 100) >= 95 && !Leader.Loading)
                 {
                     if (Leader.LeftFeeler.DetectingSomething && !Leader.RightFeeler.DetectingSomething)
                     {
@@ -1153,7 +1152,6 @@ public class Faction : MonoBehaviour
             bool placementFound = false;
             int tryCount = 0;
             Vector3 candidatePosition = new Vector3(Random.Range(PlayableAreaTopLeft.x, PlayableAreaBottomRight.x), 1, Random.Range(PlayableAreaBottomRight.z, PlayableAreaTopLeft.z));
-            SnowfortSoldier[] snowForts = FindObjectsOfType<SnowfortSoldier>();
             while (tryCount < 50 && !placementFound)
             {
                 if (!CheckSnowfortValidPosition(candidatePosition))
@@ -1189,23 +1187,23 @@ public class Faction : MonoBehaviour
     public void AIUpdate_HandlePromotions()
     {
         //Handle promotions
-        foreach (Soldier index in AllSoldiers)
+        foreach (Soldier soldier in AllSoldiers)
         {
-            if (index.ReadyToLevel && ResourcePoints > index.CurrentLevel * 50 && index.Health < 2)
+            if (soldier.ReadyToLevel && ResourcePoints > soldier.CurrentLevel * 50 && soldier.Health < 2)
             {
-                if (index.CurrentLevel == 0)
+                if (soldier.CurrentLevel == 0)
                 {
-                    index.Promote(0);
+                    soldier.Promote(0);
                 }
-                else if (index.CurrentLevel == 1)
+                else if (soldier.CurrentLevel == 1)
                 {
-                    index.Promote(1);
-                    index.Promote(2);
-                    index.CurrentLevel = 2;
+                    soldier.Promote(1);
+                    soldier.Promote(2);
+                    soldier.CurrentLevel = 2;
                 }
-                else if (index.CurrentLevel == 2)
+                else if (soldier.CurrentLevel == 2)
                 {
-                    index.Promote(1);
+                    soldier.Promote(1);
                 }
             }
         }
@@ -1260,7 +1258,6 @@ public class Faction : MonoBehaviour
         bool placementFound = false;
         int tryCount = 0;
         Vector3 candidatePosition = new Vector3(Random.Range(PlayableAreaTopLeft.x, PlayableAreaBottomRight.x), 1, Random.Range(PlayableAreaBottomRight.z, PlayableAreaTopLeft.z));
-        SnowfortSoldier[] snowForts = FindObjectsOfType<SnowfortSoldier>();
         while (tryCount < 50 && !placementFound)
         {
             if (!CheckSnowfortValidPosition(candidatePosition))
@@ -1276,12 +1273,9 @@ public class Faction : MonoBehaviour
 
         if (placementFound)
         {
-            // The soldier is a child of the fort prefab root, so the parent is moved too. The
-            // local variable hides Component.transform.
-            Transform transform = tempStanding.transform.parent;
-            Vector3 position = candidatePosition;
-            tempStanding.transform.position = position;
-            transform.position = position;
+            // The soldier is a child of the fort prefab root, so the parent is moved too.
+            tempStanding.transform.position = candidatePosition;
+            tempStanding.transform.parent.position = candidatePosition;
             LastStandingOnlySpawn = Time.time;
         }
         else
@@ -1418,22 +1412,20 @@ public class Faction : MonoBehaviour
                     tempSoldier = tempSoldierGO.GetComponent<Soldier>();
                 }
 
-                bool englueFound = true;
+                bool positionFound = true;
                 int tryCount = 0;
                 Vector3 candidatePosition = new Vector3(Random.Range(SpawnableAreaTopLeft.x, SpawnableAreaBottomRight.x), 1, Random.Range(SpawnableAreaTopLeft.z, SpawnableAreaBottomRight.z));
-                SnowfortSoldier[] snowForts = FindObjectsOfType<SnowfortSoldier>();
-                SnowmanSoldier[] snowMen = FindObjectsOfType<SnowmanSoldier>();
                 // Up to 50 random spawn spots are tried. If all fail, the last candidate is used
                 // anyway, so a spawn is never refused for lack of space.
                 while (tryCount < 50)
                 {
-                    englueFound = true;
+                    positionFound = true;
 
                     if (!CheckSnowfortValidPosition(candidatePosition))
                     {
-                        englueFound = false;
+                        positionFound = false;
                     }
-                    if (!englueFound)
+                    if (!positionFound)
                     {
                         candidatePosition = new Vector3(Random.Range(SpawnableAreaTopLeft.x, SpawnableAreaBottomRight.x), 1, Random.Range(SpawnableAreaTopLeft.z, SpawnableAreaBottomRight.z));
                     }
@@ -1450,11 +1442,11 @@ public class Faction : MonoBehaviour
                 // side HomeLocation is on.
                 if (HomeLocation.x < 0)
                 {
-                    tempSoldier.transform.Rotate(new Vector3(0, 1, 0), 90);
+                    tempSoldier.transform.Rotate(Vector3.up, 90);
                 }
                 else
                 {
-                    tempSoldier.transform.Rotate(new Vector3(0, 1, 0), -90);
+                    tempSoldier.transform.Rotate(Vector3.up, -90);
                 }
 
                 // InfoButton is a shared field that is reset on each spawn; it stays null for the
@@ -1507,18 +1499,18 @@ public class Faction : MonoBehaviour
     {
         if (targetSoldier != Leader)
         {
-            foreach (Soldier index in MarchingSoldiers)
+            foreach (Soldier soldier in MarchingSoldiers)
             {
-                if (index.FollowingSoldier == targetSoldier)
+                if (soldier.FollowingSoldier == targetSoldier)
                 {
-                    index.FollowingSoldier = targetSoldier.FollowingSoldier;
+                    soldier.FollowingSoldier = targetSoldier.FollowingSoldier;
                 }
             }
-            foreach (SnowmanSoldier index in SnowmanSoldiers)
+            foreach (SnowmanSoldier soldier in SnowmanSoldiers)
             {
-                if (index == targetSoldier)
+                if (soldier == targetSoldier)
                 {
-                    SnowmanSoldiers.Remove(index);
+                    SnowmanSoldiers.Remove(soldier);
                     break;
                 }
             }
@@ -1557,12 +1549,12 @@ public class Faction : MonoBehaviour
 
                 Destroy(targetSoldier.gameObject);
                 // Every marching soldier dies with the leader and its breadcrumbs are dropped.
-                foreach (Soldier index in MarchingSoldiers)
+                foreach (Soldier soldier in MarchingSoldiers)
                 {
-                    if (index != null)
+                    if (soldier != null)
                     {
-                        index.MarchingOrders = new List<GameObject>();
-                        index.Kill(true);
+                        soldier.MarchingOrders = new List<GameObject>();
+                        soldier.Kill(true);
                     }
                 }
                 try
@@ -1748,7 +1740,7 @@ public class Faction : MonoBehaviour
         {
             MedicReadyMeter = 0;
             medicGO.transform.position = candidatePosition;
-            medicGO.transform.LookAt(new Vector3(0, 0, 0), new Vector3(0, 1, 0));
+            medicGO.transform.LookAt(Vector3.zero, Vector3.up);
             Medics.Add(medicGO.GetComponent<Medic>());
             return medicGO.GetComponent<Medic>();
         }
@@ -1766,19 +1758,19 @@ public class Faction : MonoBehaviour
         temp.Add(Leader);
 
         temp.AddRange(MarchingSoldiers);
-        foreach (SnowfortSoldier index in SnowfortSoldiers)
+        foreach (SnowfortSoldier soldier in SnowfortSoldiers)
         {
-            if (index.BuilderLoaded)
+            if (soldier.BuilderLoaded)
             {
-                temp.Add(index);
+                temp.Add(soldier);
             }
         }
-        foreach (SnowmanSoldier index in SnowmanSoldiers)
+        foreach (SnowmanSoldier soldier in SnowmanSoldiers)
         {
             // A snowman counts only while its body mesh renderer is enabled.
-            if (index != null && index.Body.GetComponent<SkinnedMeshRenderer>().enabled)
+            if (soldier != null && soldier.Body.GetComponent<SkinnedMeshRenderer>().enabled)
             {
-                temp.Add(index);
+                temp.Add(soldier);
             }
         }
         return temp;
@@ -1817,12 +1809,12 @@ public class Faction : MonoBehaviour
                 Leader.Rotate(directionChange);
 
                 int tempCounter = 0;
-                foreach (Soldier index in MarchingSoldiers)
+                foreach (Soldier soldier in MarchingSoldiers)
                 {
                     ++tempCounter;
-                    if (index == Leader)
+                    if (soldier == Leader)
                     {
-                        if (index.MarchingOrders.Count == 0)
+                        if (soldier.MarchingOrders.Count == 0)
                         {
                             GameObject breadcrumb = new GameObject();
                             breadcrumb.name = "Breadcrumb";
@@ -1830,23 +1822,23 @@ public class Faction : MonoBehaviour
                             breadcrumb.transform.position = Leader.transform.position;
                             breadcrumb.transform.rotation = Leader.transform.rotation;
                             breadcrumb.transform.parent = BreadcrumbHolder.transform;
-                            index.MarchingOrders.Add(breadcrumb);
+                            soldier.MarchingOrders.Add(breadcrumb);
                         }
                         else
                         {
-                            GameObject breadcrumb = index.MarchingOrders[0];
+                            GameObject breadcrumb = soldier.MarchingOrders[0];
                             breadcrumb.transform.position = Leader.transform.position;
                             breadcrumb.transform.rotation = Leader.transform.rotation;
                         }
                     }
                     else
                     {
-                        index.MarchingPosition = tempCounter;
+                        soldier.MarchingPosition = tempCounter;
                         GameObject breadcrumb = new GameObject("Breadcrumb");
                         breadcrumb.transform.position = Leader.transform.position;
                         breadcrumb.transform.rotation = Leader.transform.rotation;
                         breadcrumb.transform.parent = BreadcrumbHolder.transform;
-                        index.MarchingOrders.Add(breadcrumb);
+                        soldier.MarchingOrders.Add(breadcrumb);
                     }
                 }
             }
