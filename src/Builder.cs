@@ -50,12 +50,10 @@ public class Builder : Soldier
 		if (Ready && WaitingToJoinChain && FollowingSoldier != null)
 		{
 			// From the end of the chain, we walk up it to find the total distance away we are
-			float followingDistance = CalculateTotalDistanceToFollowingSoldier();	
-			CurrentFollowingDistance = followingDistance;
-			followingDistance -= FollowingSoldier.CurrentFollowingDistance;
+			CurrentFollowingDistance = CalculateTotalDistanceToFollowingSoldier();
 			
 			// We need to keep distance marchingSpacing to our predecessor
-			float followingDistanceNeeded = CurrentFaction.MarchingSpacing * 1f;
+			float followingDistanceNeeded = CurrentFaction.MarchingSpacing;
 			
 			// Once we are far enough away, join the chain
 			if (WaitingToJoinChain)
@@ -207,10 +205,10 @@ public class Builder : Soldier
 		// Build up our fort or pillage it
 		if (AudioSourceShovel1 == null)
 		{
-			AudioSourceShovel1 = gameObject.transform.Find("ShovelAudioSources").gameObject.transform.Find("Shovel1").GetComponent<AudioSource>();
-			AudioSourceShovel2 = gameObject.transform.Find("ShovelAudioSources").gameObject.transform.Find("Shovel2").GetComponent<AudioSource>();
-			AudioSourceShovel3 = gameObject.transform.Find("ShovelAudioSources").gameObject.transform.Find("Shovel3").GetComponent<AudioSource>();
-			AudioSourceShovel4 = gameObject.transform.Find("ShovelAudioSources").gameObject.transform.Find("Shovel4").GetComponent<AudioSource>();
+			AudioSourceShovel1 = transform.Find("ShovelAudioSources").Find("Shovel1").GetComponent<AudioSource>();
+			AudioSourceShovel2 = transform.Find("ShovelAudioSources").Find("Shovel2").GetComponent<AudioSource>();
+			AudioSourceShovel3 = transform.Find("ShovelAudioSources").Find("Shovel3").GetComponent<AudioSource>();
+			AudioSourceShovel4 = transform.Find("ShovelAudioSources").Find("Shovel4").GetComponent<AudioSource>();
 		}
 		
 		GameObject building = null;

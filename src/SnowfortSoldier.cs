@@ -81,18 +81,15 @@ public class SnowfortSoldier : Soldier
         }
         if (faction.FactionNumber == 1)
         {
-            bodyRenderer.materials[0].color = new Color(1, 0, 0);
-            Flag.materials[0].color = new Color(1, 0, 0);
+            bodyRenderer.materials[0].color = Color.red;
+            Flag.materials[0].color = Color.red;
         }
         else
         {
-            bodyRenderer.materials[0].color = new Color(0, 0, 1);
-            Material toqueRenderer = Toque.GetComponent<MeshRenderer>().materials[0];
-            Color blue = new Color(0, 0, 1);
-            bodyRenderer.materials[0].color = blue;
-            toqueRenderer.color = blue;
+            bodyRenderer.materials[0].color = Color.blue;
+            Toque.GetComponent<MeshRenderer>().materials[0].color = Color.blue;
 
-            Flag.materials[0].color = new Color(0, 0, 1);
+            Flag.materials[0].color = Color.blue;
         }
 
         // Repeats the stats from Setup, so calling SetFaction later also restores full health and
@@ -105,8 +102,8 @@ public class SnowfortSoldier : Soldier
 
         if (CurrentFaction.FactionNumber == 2)
         {
-            Flag.GetComponent<MeshRenderer>().materials[0].color = new Color(0, 0, 1);
-            PlaceholderFlag.GetComponent<MeshRenderer>().materials[0].color = new Color(0, 0, 1);
+            Flag.materials[0].color = Color.blue;
+            PlaceholderFlag.materials[0].color = Color.blue;
         }
     }
 
@@ -143,7 +140,7 @@ public class SnowfortSoldier : Soldier
         if (success)
         {
             // Update button state according to status success.
-            GameObject.Find("Button_Menu").GetComponent<UnityEngine.UI.Image>().color = new Color(0, 0, 0, 1);
+            GameObject.Find("Button_Menu").GetComponent<UnityEngine.UI.Image>().color = Color.black;
 
         }
 
@@ -240,7 +237,7 @@ public class SnowfortSoldier : Soldier
             if (CurrentLoad == 0) { Loading = true; }
 
             // Avoid ugly slidy force shoving that knocks people over.
-            RB.velocity = Vector3.ClampMagnitude(Vector3.zero, 0);
+            RB.velocity = Vector3.zero;
 
             // Die if your fort is destroyed.
             if (FortHealth <= 0) { Health = 0; }
@@ -402,7 +399,7 @@ public class SnowfortSoldier : Soldier
         {
             RB.velocity = Vector3.zero;
         }
-        transform.Rotate(new Vector3(0, 1, 0), directionChange);
+        transform.Rotate(Vector3.up, directionChange);
     }
 
     public void SetHeading()
@@ -510,7 +507,7 @@ public class SnowfortSoldier : Soldier
 
             Soldier target = attackableEnemies[Random.Range(0, attackableEnemies.Count)];
 
-            transform.LookAt(target.transform, new Vector3(0, 1, 0));
+            transform.LookAt(target.transform, Vector3.up);
 
             if (target != null)
             {
@@ -518,13 +515,13 @@ public class SnowfortSoldier : Soldier
 
                 // Longer shots have to be lobbed over people close to you - current thinking goes close = 0-1, medium = 2-5, long = 7-12
                 float lob = UnityEngine.Random.Range(-1f, 4f);
-                if (enemyDistance > Range * 1.0f)
+                if (enemyDistance > Range)
                 {
                     lob = UnityEngine.Random.Range(5f, 12f);
                 }
                 else if (enemyDistance > Range * .25f)
                 {
-                    lob = (3);
+                    lob = 3;
 
                 }
 

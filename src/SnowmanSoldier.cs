@@ -22,9 +22,9 @@ public class SnowmanSoldier : Soldier {
 
 		ShovelGO.SetActive(false);
 
-		SnowmanGO.transform.Find("Sphere Bottom").transform.localScale = Vector3.zero;
-		SnowmanGO.transform.Find("Sphere Middle").transform.localScale = Vector3.zero;
-		SnowmanGO.transform.Find("Sphere Top").transform.localScale = Vector3.zero;
+		SnowmanGO.transform.Find("Sphere Bottom").localScale = Vector3.zero;
+		SnowmanGO.transform.Find("Sphere Middle").localScale = Vector3.zero;
+		SnowmanGO.transform.Find("Sphere Top").localScale = Vector3.zero;
 
 
 	}
@@ -65,9 +65,9 @@ public class SnowmanSoldier : Soldier {
 		MoveToLayer("SpiritWorld");
 
 		ShovelGO.SetActive(false);
-		SnowmanGO.transform.Find("Sphere Bottom").transform.localScale = Vector3.zero;
-		SnowmanGO.transform.Find("Sphere Middle").transform.localScale = Vector3.zero;
-		SnowmanGO.transform.Find("Sphere Top").transform.localScale = Vector3.zero;
+		SnowmanGO.transform.Find("Sphere Bottom").localScale = Vector3.zero;
+		SnowmanGO.transform.Find("Sphere Middle").localScale = Vector3.zero;
+		SnowmanGO.transform.Find("Sphere Top").localScale = Vector3.zero;
 	}
 
 	public override void SetFaction(Faction faction) {
@@ -99,15 +99,13 @@ public class SnowmanSoldier : Soldier {
 
 		// Faction 1 is coloured red; every other faction is blue.
 		if (faction.FactionNumber == 1) {
-			meshRenderer.materials[0].color = new Color(1, 0, 0);
-			SnowmanToqueRenderer.materials[0].color = new Color(1, 0, 0);
+			meshRenderer.materials[0].color = Color.red;
+			SnowmanToqueRenderer.materials[0].color = Color.red;
 		}
 		else {
-			meshRenderer.materials[0].color = new Color(0, 0, 1);
-			Color toqueColor = new Color(0, 0, 1);
-			meshRenderer.materials[0].color = toqueColor;
-			Toque.GetComponent<MeshRenderer>().materials[0].color = toqueColor;
-			SnowmanToqueRenderer.materials[0].color = new Color(0, 0, 1);
+			meshRenderer.materials[0].color = Color.blue;
+			Toque.GetComponent<MeshRenderer>().materials[0].color = Color.blue;
+			SnowmanToqueRenderer.materials[0].color = Color.blue;
 		}
 
 		Range = 50f;
@@ -128,7 +126,7 @@ public class SnowmanSoldier : Soldier {
 		// The loading audio source is looked up lazily by child path the first time building
 		// starts.
 		if (AudioSourceLoading1 == null) {
-			AudioSourceLoading1 = gameObject.transform.Find("LoadingAudioSources").gameObject.transform.Find("Loading1").GetComponent<AudioSource>();
+			AudioSourceLoading1 = transform.Find("LoadingAudioSources").Find("Loading1").GetComponent<AudioSource>();
 		}
 		AudioSourceLoading1.loop = true;
 		AudioSourceLoading1.Play();
@@ -203,9 +201,9 @@ public class SnowmanSoldier : Soldier {
 		// Sphere scale tracks SnowmanHealth as a fraction of 100: at 100 health the bottom sphere
 		// is 7, the middle 6 and the top 4; at 50 health they are 3.5, 3 and 2. Health above 100
 		// makes them larger than full size.
-		SnowmanGO.transform.Find("Sphere Bottom").transform.localScale = new Vector3(7 * (SnowmanHealth / 100), 7 * (SnowmanHealth / 100), 7 * (SnowmanHealth / 100));
-		SnowmanGO.transform.Find("Sphere Middle").transform.localScale = new Vector3(6 * (SnowmanHealth / 100), 6 * (SnowmanHealth / 100), 6 * (SnowmanHealth / 100));
-		SnowmanGO.transform.Find("Sphere Top").transform.localScale = new Vector3(4 * (SnowmanHealth / 100), 4 * (SnowmanHealth / 100), 4 * (SnowmanHealth / 100));
+		SnowmanGO.transform.Find("Sphere Bottom").localScale = new Vector3(7 * (SnowmanHealth / 100), 7 * (SnowmanHealth / 100), 7 * (SnowmanHealth / 100));
+		SnowmanGO.transform.Find("Sphere Middle").localScale = new Vector3(6 * (SnowmanHealth / 100), 6 * (SnowmanHealth / 100), 6 * (SnowmanHealth / 100));
+		SnowmanGO.transform.Find("Sphere Top").localScale = new Vector3(4 * (SnowmanHealth / 100), 4 * (SnowmanHealth / 100), 4 * (SnowmanHealth / 100));
 
 		// Report Achievements
 		PlayerPrefs.SetInt("BuildingsBuilt", PlayerPrefs.GetInt("BuildingsBuilt", 0) + 1);
@@ -218,7 +216,7 @@ public class SnowmanSoldier : Soldier {
 
 	public void Reported(bool success) {
 		if(success) {
-			GameObject.Find("Button_Menu").GetComponent<UnityEngine.UI.Image>().color = new Color(0, 0, 0, 1f);
+			GameObject.Find("Button_Menu").GetComponent<UnityEngine.UI.Image>().color = Color.black;
 		}
 		// The menu button is dimmed back after 4 seconds, whether or not reporting succeeded.
 		Invoke("ClearMenuAfterReport", 4);
@@ -280,7 +278,7 @@ public class SnowmanSoldier : Soldier {
 			// Only the bottom sphere is rescaled here, and only every 30th frame while built, so
 			// damage shows with up to 30 frames of delay and the middle and top keep their
 			// build-time size.
-			SnowmanGO.transform.Find("Sphere Bottom").transform.localScale = new Vector3(7 * (SnowmanHealth / 100), 7 * (SnowmanHealth / 100), 7 * (SnowmanHealth / 100));
+			SnowmanGO.transform.Find("Sphere Bottom").localScale = new Vector3(7 * (SnowmanHealth / 100), 7 * (SnowmanHealth / 100), 7 * (SnowmanHealth / 100));
 		}
 
 	}
@@ -330,7 +328,7 @@ public class SnowmanSoldier : Soldier {
 			RB.velocity = Vector3.zero;
 		}
 
-		transform.Rotate(new Vector3(0, 1, 0), directionChange);
+		transform.Rotate(Vector3.up, directionChange);
 	}
 
 	public void SetHeading() {
@@ -438,7 +436,7 @@ public class SnowmanSoldier : Soldier {
 			Soldier targetSoldier = attackableEnemies[UnityEngine.Random.Range(0, attackableEnemies.Count)];
 			
 			// Look at it first
-			transform.LookAt(targetSoldier.transform, new Vector3(0, 1, 0));
+			transform.LookAt(targetSoldier.transform, Vector3.up);
 
 			// Only move snowballs if we found a target
 			if (targetSoldier != null) {
@@ -450,7 +448,7 @@ public class SnowmanSoldier : Soldier {
 
 				// Targets beyond Range get the highest aim offset (5 to 12 above), targets beyond
 				// a quarter of Range get a fixed 3, and closer ones keep a random -1 to 4.
-				if (targetDistance > Range * 1) {
+				if (targetDistance > Range) {
 					targetOffsetValue = UnityEngine.Random.Range(5f, 12f);
 				}
 				else if (targetDistance > Range * 0.25f) {

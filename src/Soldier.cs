@@ -132,7 +132,7 @@ public class Soldier : MonoBehaviour
 		bodyRenderer.sharedMesh = BodyTypes[bodyType];
 		Toque.SetActive(bodyType == 1);
 
-		Color color = faction.FactionNumber == 1 ? new Color(1, 0, 0) : new Color(0, 0, 1);
+		Color color = faction.FactionNumber == 1 ? Color.red : Color.blue;
 		bodyRenderer.materials[0].color = color;
 		Toque.GetComponent<MeshRenderer>().materials[0].color = color;
 
@@ -362,7 +362,7 @@ public class Soldier : MonoBehaviour
 			RB.velocity = Vector3.zero;
 			ImminentCollisionDetected = false;
 		}
-		transform.Rotate(new Vector3(0, 1, 0), directionChange);
+		transform.Rotate(Vector3.up, directionChange);
 		heading = transform.eulerAngles.y;
 	}
 
@@ -461,7 +461,7 @@ public class Soldier : MonoBehaviour
 			snowball.transform.position = InHandSnowball.transform.position;
 
 			Soldier target = attackableEnemies[Random.Range(0, attackableEnemies.Count)];
-			transform.LookAt(target.transform, new Vector3(0, 1, 0));
+			transform.LookAt(target.transform, Vector3.up);
 			float distance = (target.transform.position - transform.position).magnitude;
 
 			// Short throws go flat, medium ones 3 up, those beyond Range are lobbed 5 to 12 up.
