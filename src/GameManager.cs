@@ -452,9 +452,9 @@ public class GameManager : MonoBehaviour
 	{
 
 
-		Canvas_GameOver.GetComponent<Canvas>().enabled = true;
-		Canvas_UI.GetComponent<Canvas> ().enabled = false;
-		Canvas_UpgradeUI.GetComponent<Canvas> ().enabled = false;
+		Canvas_GameOver.enabled = true;
+		Canvas_UI.enabled = false;
+		Canvas_UpgradeUI.enabled = false;
 
 		// Play time accumulates across matches and sessions in PlayerPrefs.
 		PlayerPrefs.SetFloat ("TotalPlayTime", PlayerPrefs.GetFloat ("TotalPlayTime", 0f) + Time.timeSinceLevelLoad);

@@ -84,10 +84,10 @@ public class HighlightNearestFace : MonoBehaviour
 		
 		// Plain mean of the distinct vertices; a quad with four distinct indices divides each
 		// summed axis by 4.
-		float inv = (float) face.distinctIndices.Length;
-		center.x /= inv;
-		center.y /= inv;
-		center.z /= inv;
+		float count = face.distinctIndices.Length;
+		center.x /= count;
+		center.y /= count;
+		center.z /= count;
 		
 		return center;
 	}

@@ -18,19 +18,19 @@ public class InGameMenu : MonoBehaviour {
 			// A missing key reads as 1, meaning on. Black marks a setting as on and red marks it
 			// as off.
 			if (PlayerPrefs.GetInt ("Music", 1) == 1) {
-				GameObject.Find("Button_Music").gameObject.transform.GetChild(0).GetComponent<Image>().color = Color.black;
+				GameObject.Find("Button_Music").transform.GetChild(0).GetComponent<Image>().color = Color.black;
 			}
 			else {
-				GameObject.Find("Button_Music").gameObject.transform.GetChild(0).GetComponent<Image>().color = Color.red;
+				GameObject.Find("Button_Music").transform.GetChild(0).GetComponent<Image>().color = Color.red;
 			}
 
 			if (PlayerPrefs.GetInt ("Sound", 1) == 1) {
-				GameObject.Find("Button_Sound").gameObject.transform.GetChild(0).GetComponent<Image>().color = Color.black;
-				GameObject.Find("Button_Sound").gameObject.transform.GetChild(1).GetComponent<Image>().color = Color.black;
+				GameObject.Find("Button_Sound").transform.GetChild(0).GetComponent<Image>().color = Color.black;
+				GameObject.Find("Button_Sound").transform.GetChild(1).GetComponent<Image>().color = Color.black;
 			}
 			else {
-				GameObject.Find("Button_Sound").gameObject.transform.GetChild(0).GetComponent<Image>().color = Color.red;
-				GameObject.Find("Button_Sound").gameObject.transform.GetChild(1).GetComponent<Image>().color = Color.red;
+				GameObject.Find("Button_Sound").transform.GetChild(0).GetComponent<Image>().color = Color.red;
+				GameObject.Find("Button_Sound").transform.GetChild(1).GetComponent<Image>().color = Color.red;
 			}
 		}
 	}

@@ -103,18 +103,18 @@ public class Medic : MonoBehaviour
     public void FootStep(int foot)
     {
 
-        GameObject newFootPrint = (GameObject)Instantiate(Prefab_Footprint, FootPrintHolder.transform);
+        GameObject newFootPrint = Instantiate(Prefab_Footprint, FootPrintHolder.transform);
         newFootPrint.transform.position = FootPrints[foot].transform.position;
         newFootPrint.transform.localScale = new Vector3(10, 10, 10);
     }
-    private void AddEvent(int Clip, float time, string functionName, int parameter)
+    private void AddEvent(int clipIndex, float time, string functionName, int parameter)
     {
         Animator anim = GetComponent<Animator>();
         AnimationEvent evt = new AnimationEvent();
         evt.functionName = functionName;
         evt.intParameter = parameter;
         evt.time = time;
-        AnimationClip clip = anim.runtimeAnimatorController.animationClips[Clip];
+        AnimationClip clip = anim.runtimeAnimatorController.animationClips[clipIndex];
         // Every medic shares the clip, so an event the first one added is not added again.
         if (!System.Array.Exists(clip.events, e => e.functionName == functionName && e.time == time))
         {

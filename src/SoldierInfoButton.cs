@@ -32,20 +32,20 @@ public class SoldierInfoButton : MonoBehaviour {
 
 		if (CurrentSoldier is Hurler) {
 
-			Image_Soldier.GetComponent<Image>().sprite = sprite_Hurler;
+			Image_Soldier.sprite = sprite_Hurler;
 
 		} else if (CurrentSoldier is Builder) {
 
-			Image_Soldier.GetComponent<Image>().sprite = sprite_Builder;}
+			Image_Soldier.sprite = sprite_Builder;}
 
 		else if (CurrentSoldier is Defender) {
 
-			Image_Soldier.GetComponent<Image>().sprite = sprite_Defender;}
+			Image_Soldier.sprite = sprite_Defender;}
 
         else if (CurrentSoldier is SnowfortSoldier)
         {
 
-        Image_Soldier.GetComponent<Image>().sprite = sprite_SnowfortBuilder;}
+        Image_Soldier.sprite = sprite_SnowfortBuilder;}
 
 
 		Ready = true;
@@ -60,20 +60,20 @@ public class SoldierInfoButton : MonoBehaviour {
 
 		if (CurrentSoldier is Hurler) {
 
-			Image_Soldier.GetComponent<Image>().sprite = sprite_Hurler;
+			Image_Soldier.sprite = sprite_Hurler;
 
 		} else if (CurrentSoldier is Builder) {
 
-			Image_Soldier.GetComponent<Image>().sprite = sprite_Builder;}
+			Image_Soldier.sprite = sprite_Builder;}
 
 		else if (CurrentSoldier is Defender) {
 
-			Image_Soldier.GetComponent<Image>().sprite = sprite_Defender;}
+			Image_Soldier.sprite = sprite_Defender;}
 
         else if (CurrentSoldier is SnowfortSoldier)
         {
 
-            Image_Soldier.GetComponent<Image>().sprite = sprite_SnowfortBuilder;
+            Image_Soldier.sprite = sprite_SnowfortBuilder;
         }
 
         // Only a soldier ready to level up can open the level-up screen.

@@ -1042,7 +1042,7 @@ public class TutorialGameManager : GameManager
 	{
 		if (success)
 		{
-			GameObject.Find("Button_Menu").GetComponent<Image>().color = new Color(0f, 0f, 0f, 1f);
+			GameObject.Find("Button_Menu").GetComponent<Image>().color = Color.black;
 		}
 
 		Invoke("ClearMenuAfterReport", 4f);

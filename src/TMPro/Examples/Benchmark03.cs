@@ -28,7 +28,7 @@ namespace TMPro.Examples
                     if (SpawnType == 0)
                     {
                         GameObject go = new GameObject();
-                        go.transform.position = new Vector3(0, 0, 0);
+                        go.transform.position = Vector3.zero;
                         TextMeshPro floatingText = go.AddComponent<TextMeshPro>();
                         floatingText.alignment = TextAlignmentOptions.Center;
                         floatingText.fontSize = 96;
@@ -38,7 +38,7 @@ namespace TMPro.Examples
                     else
                     {
                         GameObject go = new GameObject();
-                        go.transform.position = new Vector3(0, 0, 0);
+                        go.transform.position = Vector3.zero;
                         TextMesh floatingText = go.AddComponent<TextMesh>();
                         // Renderer material and font come from the same Font so glyphs draw from
                         // its texture.
